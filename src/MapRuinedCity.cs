@@ -1,0 +1,6 @@
+/// <summary>
+/// Screen for the Ruined City boss region, opened from MapRegion.
+/// </summary>
+public class MapRuinedCity : BelmeZa.UIScreen
+{
+}

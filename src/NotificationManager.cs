@@ -1,0 +1,44 @@
+using BelmeZa;
+using System.Collections.Generic;
+
+/// <summary>
+/// Shows one label notification at a time on its layer and queues the texts that arrive while one
+/// is visible, in arrival order.
+/// </summary>
+public class NotificationManager : ScreenManagerExtention<NotificationManager>
+{
+    public RData m_LabelNotification;
+
+    private List<object> m_Queue = new List<object>();
+
+    public void ShowLabelNotification(string text)
+    {
+        // The list is filled only after the screen finishes loading, so two calls in the same
+        // frame can both see an empty list and both show.
+        if (m_ScreensRData.Count == 0)
+        {
+            this.ShowScreen(m_LabelNotification, text);
+        }
+        else
+        {
+            m_Queue.Add(text);
+        }
+    }
+
+    protected override void HandleScreenManagerOnScreenDestroyed(RData aData, UIScreen arg1)
+    {
+        base.HandleScreenManagerOnScreenDestroyed(aData, arg1);
+        // Only a screen on this layer being destroyed lets the next queued text be shown.
+        if (arg1.m_DefaultLayer == m_ExtentionLayer)
+        {
+            if (m_ScreensRData.Count == 0)
+            {
+                if (m_Queue.Count > 0)
+                {
+                    this.ShowScreen(m_LabelNotification, m_Queue[0]);
+                    m_Queue.RemoveAt(0);
+                }
+            }
+        }
+    }
+}
