@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
 using BelmeZa;
-using GameEnums;
 
 public class PreloaderData : UnityEngine.MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using BelmeZa;
-using GameEnums;
 
 public class ProtectorController : UnityEngine.MonoBehaviour {
 	/// <summary>

@@ -1,0 +1,94 @@
+using BelmeZa;
+using UnityEngine;
+
+/// <summary>
+/// What the game's scenes hold, built the way Unity would load them: the boot scene and a short builder
+/// per level that creates the objects the game's own code looks for there.
+/// </summary>
+public static class Scenes
+{
+	public const string BOOT = "Boot";
+	public const string HERO_SELECTOR = "HeroSelector";
+	public static readonly RData APPLICATION_MANAGER = new RData("Prefabs", "ApplicationManager", typeof(GameObject));
+
+	/// <summary>
+	/// Registers every scene the game can load.
+	/// </summary>
+	public static void Register()
+	{
+		Engine.RegisterScene(BOOT, BuildBoot);
+		Engine.RegisterScene(HERO_SELECTOR, BuildHeroSelector);
+		foreach (GameEnums.ELEMENTS lElement in System.Enum.GetValues(typeof(GameEnums.ELEMENTS)))
+		{
+			for (int i = 1; i <= GameEnums.GetHighestMapLevel(lElement); i++)
+			{
+				Engine.RegisterScene(GameEnums.GetLevelName(lElement) + "0" + i, BuildLevel);
+			}
+			Engine.RegisterScene(GameEnums.GetLevelName(lElement) + "Endless", BuildLevel);
+		}
+		foreach (string lName in new[] { "RuinBridge", "TheBattleArena", "Makers_Crypt", "Great_Forge_Entrance", "TheInnerForge" })
+		{
+			Engine.RegisterScene(lName, BuildLevel);
+		}
+	}
+
+	/// <summary>
+	/// Starts the player in aScene, as Unity starts with the first scene of the build.
+	/// </summary>
+	public static void Start(string aScene)
+	{
+		Application.StartWithLevel(aScene);
+		if (aScene == BOOT)
+		{
+			BuildBoot();
+		}
+		else if (aScene == HERO_SELECTOR)
+		{
+			BuildHeroSelector();
+		}
+		else
+		{
+			BuildLevel();
+		}
+	}
+
+	/// <summary>
+	/// The boot scene: the ApplicationManager prefab instance and the Starter.
+	/// </summary>
+	public static void BuildBoot()
+	{
+		GameObject lManager = (GameObject)Object.Instantiate(APPLICATION_MANAGER.target);
+		lManager.name = "ApplicationManager";
+		new GameObject("Starter").AddComponent<Starter>();
+	}
+
+	/// <summary>
+	/// The HeroSelector scene: the "Script" object with HeroSelectorLevel and one hero object per hero.
+	/// </summary>
+	public static void BuildHeroSelector()
+	{
+		GameObject lScript = new GameObject("Script");
+		lScript.SetActive(false);
+		HeroSelectorLevel lLevel = lScript.AddComponent<HeroSelectorLevel>();
+		System.Array lHeroes = System.Enum.GetValues(typeof(GameEnums.HEROES));
+		lLevel.m_Heroes = new GameObject[lHeroes.Length];
+		foreach (GameEnums.HEROES lHero in lHeroes)
+		{
+			GameObject lHeroObject = new GameObject(lHero.ToRData().name);
+			lHeroObject.transform.SetParent(lScript.transform, false);
+			lLevel.m_Heroes[(int)lHero] = lHeroObject;
+		}
+		lScript.SetActive(true);
+	}
+
+	/// <summary>
+	/// A level scene: its StandaloneStarter, which lets the level run when the player starts in it.
+	/// </summary>
+	public static void BuildLevel()
+	{
+		GameObject lStarter = new GameObject("StandaloneStarter");
+		lStarter.SetActive(false);
+		lStarter.AddComponent<StandaloneStarter>().m_ApplicationManagerPrefab = APPLICATION_MANAGER;
+		lStarter.SetActive(true);
+	}
+}

@@ -1,0 +1,236 @@
+// Stand-in for UnityEngine.Resources: registered assets first, then the game's data files under Resources/ (a prefab or ScriptableObject whose serialized fields take the file's values), then a prefab named after the path's last segment. A null serialized Object field of such an asset gets a blank placeholder.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		internal static bool s_BuildingAsset;
+		private static readonly Dictionary<string, Object> s_Registered = new Dictionary<string, Object>();
+		private static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+
+		/// <summary>Stand-in entry: puts an asset under a path, as the asset database would hold it.</summary>
+		public static void Register(string aPath, Object aAsset) { s_Registered[aPath] = aAsset; }
+
+		/// <summary>Stand-in entry: makes a GameObject that is an asset (a prefab), not a scene object.</summary>
+		public static GameObject NewPrefab(string aName, params Type[] aComponents)
+		{
+			bool lWas = s_BuildingAsset;
+			s_BuildingAsset = true;
+			try { return new GameObject(aName, aComponents); }
+			finally { s_BuildingAsset = lWas; }
+		}
+
+		internal static void Reset()
+		{
+			s_Registered.Clear();
+			s_Cache.Clear();
+		}
+
+		public static Object Load(string aPath) { return Load(aPath, typeof(Object)); }
+		public static T Load<T>(string aPath) where T : Object { return Load(aPath, typeof(T)) as T; }
+
+		public static Object Load(string aPath, Type aType)
+		{
+			Object lAsset;
+			if (!s_Registered.TryGetValue(aPath, out lAsset) && !s_Cache.TryGetValue(aPath, out lAsset))
+			{
+				string lFile = Path.Combine(AppContext.BaseDirectory, "Resources", aPath + ".json");
+				lAsset = File.Exists(lFile) ? BuildFromData(aPath, File.ReadAllText(lFile)) : BuildByName(aPath, aType);
+				if (lAsset != null) s_Cache[aPath] = lAsset;
+			}
+			return lAsset != null && aType.IsInstanceOfType(lAsset) ? lAsset : null;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+
+		private static string LastSegment(string aPath)
+		{
+			int lSlash = aPath.LastIndexOf('/');
+			return lSlash < 0 ? aPath : aPath.Substring(lSlash + 1);
+		}
+
+		#region Types by name
+		private static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
+
+		internal static Type FindType(string aName)
+		{
+			Type lFound;
+			if (s_Types.TryGetValue(aName, out lFound)) return lFound;
+			foreach (Assembly lAssembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type[] lTypes;
+				try { lTypes = lAssembly.GetTypes(); } catch (ReflectionTypeLoadException e) { lTypes = e.Types; }
+				foreach (Type lType in lTypes)
+				{
+					if (lType != null && !lType.IsAbstract && (lType.Name == aName || lType.FullName == aName) && typeof(Object).IsAssignableFrom(lType)) lFound = lType;
+				}
+			}
+			s_Types[aName] = lFound;
+			return lFound;
+		}
+		#endregion
+
+		#region Building assets
+		private static Object BuildByName(string aPath, Type aType)
+		{
+			string lName = LastSegment(aPath);
+			Type lType = FindType(lName);
+			if (lType != null && typeof(ScriptableObject).IsAssignableFrom(lType)) return ScriptableObject.CreateInstance(lType);
+			if (lType != null && typeof(MonoBehaviour).IsAssignableFrom(lType)) return BuildPrefab(lName, new[] { lType }, null);
+			if (aType == typeof(Object) || aType == typeof(GameObject)) return BuildPrefab(lName, new Type[0], null);
+			return Blank(aType, lName);
+		}
+
+		private static Object BuildFromData(string aPath, string aJson)
+		{
+			using (JsonDocument lDocument = JsonDocument.Parse(aJson))
+			{
+				List<Type> lTypes = new List<Type>();
+				foreach (JsonProperty lProperty in lDocument.RootElement.EnumerateObject())
+				{
+					Type lType = FindType(lProperty.Name);
+					if (lType == null) throw new InvalidDataException("Resources/" + aPath + ".json names an unknown class " + lProperty.Name);
+					if (typeof(ScriptableObject).IsAssignableFrom(lType))
+					{
+						ScriptableObject lObject = ScriptableObject.CreateInstance(lType);
+						lObject.name = LastSegment(aPath);
+						Fill(lObject, lProperty.Value);
+						return lObject;
+					}
+					lTypes.Add(lType);
+				}
+				return BuildPrefab(LastSegment(aPath), lTypes.ToArray(), lDocument.RootElement);
+			}
+		}
+
+		private static GameObject BuildPrefab(string aName, Type[] aTypes, JsonElement? aData)
+		{
+			GameObject lPrefab = NewPrefab(aName, aTypes);
+			foreach (Component lComponent in lPrefab.m_Components.ToArray())
+			{
+				if (!(lComponent is MonoBehaviour)) continue;
+				JsonElement lValues;
+				if (aData.HasValue && aData.Value.TryGetProperty(lComponent.GetType().Name, out lValues)) Fill(lComponent, lValues);
+				AddPlaceholders(lComponent);
+			}
+			return lPrefab;
+		}
+
+		private static IEnumerable<FieldInfo> SerializedFields(object aTarget)
+		{
+			for (Type lType = aTarget.GetType(); lType != null && lType != typeof(MonoBehaviour) && lType != typeof(ScriptableObject) && lType != typeof(object); lType = lType.BaseType)
+			{
+				foreach (FieldInfo lField in lType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (Object.IsSerialized(lField)) yield return lField;
+				}
+			}
+		}
+
+		/// <summary>Null Object fields get blank placeholders; null lists, strings and serializable classes
+		/// get empty values, as Unity's serializer leaves them.</summary>
+		private static void AddPlaceholders(Component aComponent)
+		{
+			foreach (FieldInfo lField in SerializedFields(aComponent))
+			{
+				if (lField.GetValue(aComponent) != null) continue;
+				Type lType = lField.FieldType;
+				object lValue = null;
+				if (typeof(GameObject) == lType)
+				{
+					GameObject lChild = NewPrefab(lField.Name);
+					lChild.transform.SetParent(aComponent.transform, false);
+					lValue = lChild;
+				}
+				else if (typeof(Component).IsAssignableFrom(lType) && !lType.IsAbstract && lType != typeof(Transform))
+				{
+					GameObject lChild = NewPrefab(lField.Name, lType);
+					lChild.transform.SetParent(aComponent.transform, false);
+					lValue = lChild.GetComponent(lType);
+				}
+				else if (typeof(Object).IsAssignableFrom(lType))
+				{
+					lValue = Blank(lType, lField.Name);
+				}
+				else
+				{
+					lValue = EmptyValue(lType);
+				}
+				if (lValue != null) lField.SetValue(aComponent, lValue);
+			}
+		}
+
+		private static object EmptyValue(Type aType)
+		{
+			if (aType == typeof(string)) return "";
+			if (aType.IsArray) return Array.CreateInstance(aType.GetElementType(), 0);
+			if (typeof(IList).IsAssignableFrom(aType) && aType.IsGenericType) return Activator.CreateInstance(aType);
+			if (aType.IsClass && aType.IsSerializable && !typeof(Delegate).IsAssignableFrom(aType) && aType.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(aType);
+			return null;
+		}
+
+		private static Object Blank(Type aType, string aName)
+		{
+			if (aType.IsAbstract || aType.GetConstructor(Type.EmptyTypes) == null || typeof(Component).IsAssignableFrom(aType)) return null;
+			Object lBlank = typeof(ScriptableObject).IsAssignableFrom(aType) ? ScriptableObject.CreateInstance(aType) : (Object)Activator.CreateInstance(aType);
+			lBlank.name = aName;
+			return lBlank;
+		}
+		#endregion
+
+		#region Values from data
+		private static void Fill(object aTarget, JsonElement aValues)
+		{
+			foreach (JsonProperty lProperty in aValues.EnumerateObject())
+			{
+				FieldInfo lField = null;
+				foreach (FieldInfo lCandidate in SerializedFields(aTarget))
+				{
+					if (lCandidate.Name == lProperty.Name) { lField = lCandidate; break; }
+				}
+				if (lField == null) throw new InvalidDataException(aTarget.GetType().Name + " has no serialized field " + lProperty.Name);
+				lField.SetValue(aTarget, Convert(lProperty.Value, lField.FieldType));
+			}
+		}
+
+		private static object Convert(JsonElement aValue, Type aType)
+		{
+			if (aValue.ValueKind == JsonValueKind.Null) return null;
+			if (aType == typeof(string))
+			{
+				JsonElement lFile;
+				if (aValue.ValueKind == JsonValueKind.Object && aValue.TryGetProperty("file", out lFile))
+				{
+					return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, lFile.GetString()));
+				}
+				return aValue.GetString();
+			}
+			if (aType.IsEnum) return aValue.ValueKind == JsonValueKind.String ? Enum.Parse(aType, aValue.GetString()) : Enum.ToObject(aType, aValue.GetInt32());
+			if (aType.IsPrimitive) return System.Convert.ChangeType(aValue.ValueKind == JsonValueKind.True || aValue.ValueKind == JsonValueKind.False ? (object)aValue.GetBoolean() : aValue.GetDouble(), aType);
+			if (typeof(Object).IsAssignableFrom(aType)) return Load(aValue.GetString(), aType);
+			if (aType.IsArray)
+			{
+				Array lArray = Array.CreateInstance(aType.GetElementType(), aValue.GetArrayLength());
+				int i = 0;
+				foreach (JsonElement lItem in aValue.EnumerateArray()) lArray.SetValue(Convert(lItem, aType.GetElementType()), i++);
+				return lArray;
+			}
+			if (typeof(IList).IsAssignableFrom(aType) && aType.IsGenericType)
+			{
+				IList lList = (IList)Activator.CreateInstance(aType);
+				foreach (JsonElement lItem in aValue.EnumerateArray()) lList.Add(Convert(lItem, aType.GetGenericArguments()[0]));
+				return lList;
+			}
+			object lObject = Activator.CreateInstance(aType, true);
+			Fill(lObject, aValue);
+			return lObject;
+		}
+		#endregion
+	}
+}

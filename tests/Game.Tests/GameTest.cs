@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh player for each test: the engine reset, static game state cleared, persistentDataPath in a
+/// temporary folder, the Host's scenes registered and the log kept.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string m_DataPath;
+	protected readonly List<string> m_Logs = new List<string>();
+
+	protected GameTest()
+	{
+		Engine.Reset();
+		Messenger.Cleanup();
+		ApplicationManager.FoooFoooDone = false;
+		typeof(ManagerLauncher).GetField("OnManagersLaunched", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		m_DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Application.persistentDataPath = m_DataPath;
+		Application.logMessageReceived += (aMessage, aStack, aType) => m_Logs.Add(aMessage);
+		Scenes.Register();
+	}
+
+	protected static void Run(float aSeconds)
+	{
+		Engine.Run(aSeconds, Program.FRAME_SECONDS);
+	}
+
+	protected static void Frame()
+	{
+		Engine.Step(Program.FRAME_SECONDS);
+	}
+
+	/// <summary>
+	/// Starts the boot scene as the Host does and runs its first frame.
+	/// </summary>
+	protected static void Boot()
+	{
+		Scenes.Start(Scenes.BOOT);
+		Frame();
+	}
+
+	protected static void Tap()
+	{
+		Input.Press(0);
+		Frame();
+		Input.Release(0);
+		Frame();
+	}
+
+	protected static List<string> ShownScreens()
+	{
+		return ScreenManager.Instance.GetShownScreens().ConvertAll(aScreen => aScreen.name);
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		if (Directory.Exists(m_DataPath))
+		{
+			Directory.Delete(m_DataPath, true);
+		}
+	}
+}
