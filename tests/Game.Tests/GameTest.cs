@@ -37,6 +37,19 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
+	/// Runs frames until aDone holds, waiting on real time for background work such as a WWW request.
+	/// </summary>
+	protected static void FramesUntil(Func<bool> aDone)
+	{
+		DateTime lGiveUp = DateTime.UtcNow.AddSeconds(20);
+		while (!aDone() && DateTime.UtcNow < lGiveUp)
+		{
+			System.Threading.Thread.Sleep(5);
+			Frame();
+		}
+	}
+
+	/// <summary>
 	/// Starts the boot scene as the Host does and runs its first frame.
 	/// </summary>
 	protected static void Boot()

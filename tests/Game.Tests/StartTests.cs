@@ -56,11 +56,7 @@ public class StartTests : GameTest
 			}
 		};
 		Boot();
-		for (int i = 0; i < 100 && ShownScreens().Count == 0; i++)
-		{
-			System.Threading.Thread.Sleep(5);
-			Frame();
-		}
+		FramesUntil(() => ShownScreens().Count > 0);
 		File.Delete(lConfig);
 		Assert.Equal(new[] { "SplashScreen" }, ShownScreens());
 		Assert.Equal("fr", lLanguageWhenShown);
@@ -76,11 +72,7 @@ public class StartTests : GameTest
 		Application.isWebPlayer = true;
 		Application.absoluteURL = aUrl;
 		Boot();
-		for (int i = 0; i < 100 && ShownScreens().Count == 0; i++)
-		{
-			System.Threading.Thread.Sleep(5);
-			Frame();
-		}
+		FramesUntil(() => ShownScreens().Count > 0);
 		Assert.Equal(new[] { "SplashScreen" }, ShownScreens());
 		Assert.Equal(LocalizationManager.DEFAULT_LANGUAGE, LocalizationManager.Instance.Language);
 	}
