@@ -22,6 +22,11 @@ namespace BelmeZa
 
 		private readonly Dictionary<string, Profile> m_Profiles = new Dictionary<string, Profile>();
 
+		protected override void Init()
+		{
+			DontDestroyOnLoad(gameObject);
+		}
+
 		public void Register(string aName, Action<BinaryReader, int> aOnLoad, Action<BinaryWriter> aOnSave, Action aOnReset)
 		{
 			Profile lProfile = new Profile();

@@ -21,9 +21,24 @@ public abstract class GameTest : IDisposable
 		ApplicationManager.FoooFoooDone = false;
 		typeof(ManagerLauncher).GetField("OnManagersLaunched", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		m_DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Prepare();
+	}
+
+	private void Prepare()
+	{
 		Application.persistentDataPath = m_DataPath;
-		Application.logMessageReceived += (aMessage, aStack, aType) => m_Logs.Add(aMessage);
+		Application.logMessageReceived += (aMessage, aStack, aType) => m_Logs.Add(aType == LogType.Log ? aMessage : aType + ": " + aMessage);
 		Scenes.Register();
+	}
+
+	/// <summary>
+	/// Starts the program anew with the files now in persistentDataPath, as a new run would.
+	/// </summary>
+	protected void Restart()
+	{
+		Engine.Reset();
+		Prepare();
+		Boot();
 	}
 
 	protected static void Run(float aSeconds)

@@ -11,15 +11,6 @@ public class ManagerTests : GameTest
 		}
 	}
 
-	private void Restart()
-	{
-		Engine.Reset();
-		Application.persistentDataPath = m_DataPath;
-		Scenes.Register();
-		Boot();
-		Frame();
-	}
-
 	[Fact]
 	public void ProfileIsCreatedOnFirstStartLoadedOnTheNextAndReplacedWhenItsVersionIsUnknown()
 	{
