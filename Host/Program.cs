@@ -14,7 +14,7 @@ public static class Program
 	public const float FRAME_SECONDS = 1f / 30f;
 
 	private const string HELP =
-		"commands: wait SECONDS | frame [N] | tap [X Y] | key NAME | call METHOD [ARGS...] | screens | objects | help | quit";
+		"commands: wait SECONDS | frame [N] | tap [X Y] | key NAME | call METHOD [ARGS...] | trigger OBJECT | screens | objects | help | quit";
 
 	public static int Main(string[] aArgs)
 	{
@@ -82,6 +82,13 @@ public static class Program
 				Call(aWords);
 				Engine.Step(FRAME_SECONDS);
 				break;
+			case "trigger":
+				if (!Engine.SendTriggerEnter(EnemyManager.GetCurrentPlayer().collider, GameObject.Find(aWords[1])))
+				{
+					Console.WriteLine("[Host] " + aWords[1] + " has no trigger");
+				}
+				Engine.Step(FRAME_SECONDS);
+				break;
 			case "screens":
 				foreach (GameObject lScreen in ScreenManager.Instance.GetShownScreens())
 				{
@@ -116,11 +123,12 @@ public static class Program
 
 	/// <summary>
 	/// Calls a method of a shown screen's scripts, as the screen's button would: the newest screen that
-	/// has a method of that name takes the call.
+	/// has a method of that name takes the call; else a manager on the ApplicationManager object.
 	/// </summary>
 	private static void Call(string[] aWords)
 	{
 		List<GameObject> lScreens = ScreenManager.Instance.GetShownScreens();
+		lScreens.Insert(0, GameObject.Find("ApplicationManager"));
 		for (int i = lScreens.Count - 1; i >= 0; i--)
 		{
 			foreach (MonoBehaviour lScript in lScreens[i].GetComponentsInChildren<MonoBehaviour>())

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BelmeZa;
 using UnityEngine;
 
@@ -10,6 +11,9 @@ public static class Scenes
 	public const string BOOT = "Boot";
 	public const string HERO_SELECTOR = "HeroSelector";
 	public static readonly RData APPLICATION_MANAGER = new RData("Prefabs", "ApplicationManager", typeof(GameObject));
+	public static readonly RData FX_MAPPER = new RData("FX", "FXEnumToRDataMapper", typeof(FXEnumToRDataMapper));
+	public static readonly RData SPIDER = new RData("Prefabs/Enemies", "SpiderEnemy", typeof(GameObject));
+	public static readonly RData SKULL_WARRIOR = new RData("Prefabs/Enemies", "SkullWarriorMelee", typeof(GameObject));
 
 	/// <summary>
 	/// Registers every scene the game can load.
@@ -82,7 +86,9 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// A level scene: its StandaloneStarter, which lets the level run when the player starts in it.
+	/// A level scene: its StandaloneStarter, which lets the level run when the player starts in it, its
+	/// preloader, the main camera, the hero's spawn point, one arena with its spawner and the arena's
+	/// gate; an Endless level also holds its EndlessModeHandler.
 	/// </summary>
 	public static void BuildLevel()
 	{
@@ -90,5 +96,42 @@ public static class Scenes
 		lStarter.SetActive(false);
 		lStarter.AddComponent<StandaloneStarter>().m_ApplicationManagerPrefab = APPLICATION_MANAGER;
 		lStarter.SetActive(true);
+
+		PreloadGeneric lPreloader = new GameObject("Preloader").AddComponent<PreloadGeneric>();
+		lPreloader.m_FXEnumToRDataMapRef = FX_MAPPER;
+		lPreloader.m_ObjectToPool = new List<PreloadObject>();
+
+		GameObject lCamera = new GameObject("MainCamera", typeof(Camera), typeof(GameCamera));
+		lCamera.tag = "MainCamera";
+		new GameObject("SpawnPoint", typeof(SpawnPoint));
+		new GameObject("Swipe", typeof(SwipeDetector));
+
+		GameObject lArenaObject = new GameObject("Arena");
+		lArenaObject.SetActive(false);
+		lArenaObject.transform.position = new Vector3(0f, 0f, 20f);
+		BoxCollider lTrigger = lArenaObject.AddComponent<BoxCollider>();
+		lTrigger.isTrigger = true;
+		lTrigger.size = new Vector3(20f, 4f, 20f);
+		ArenaScript lArena = lArenaObject.AddComponent<ArenaScript>();
+		lArena.m_EnemyGroups = new List<EnemyGroupData> { Group(SPIDER, 3), Group(SKULL_WARRIOR, 2) };
+		lArena.m_MaxEnemyCount = 3;
+		lArena.m_IsLastArena = true;
+		GameObject lSpawner = new GameObject("EnemySpawner", typeof(EnemySpawner));
+		lSpawner.transform.SetParent(lArenaObject.transform, false);
+		lSpawner.transform.localPosition = new Vector3(0f, 0f, 5f);
+		lArenaObject.SetActive(true);
+
+		new GameObject("ArenaGate", typeof(BoxCollider), typeof(ArenaGate)).transform.position = new Vector3(0f, -8f, 32f);
+		if (Application.loadedLevelName.EndsWith("Endless"))
+		{
+			new GameObject("EndlessModeHandler", typeof(EndlessModeHandler));
+		}
+	}
+
+	private static EnemyGroupData Group(RData aEnemy, int aCount)
+	{
+		EnemyGroupData lGroup = new EnemyGroupData();
+		lGroup.m_EnemyRDataList = new List<WaveData> { new WaveData { m_EnemyRData = aEnemy, m_SpawnCount = aCount } };
+		return lGroup;
 	}
 }

@@ -13,6 +13,7 @@ public class ArenaGate : MonoBehaviour {
 	{
 		Messenger.AddListener(EventConstants.ARENA_WON, OnOpenGate);
 		Messenger.AddListener(EventConstants.ARENA_BEGIN, OnCloseGate);
+		EnemyManager.RegisterGate(gameObject);
 	}
 
 	void OnOpenGate ()
@@ -63,5 +64,6 @@ public class ArenaGate : MonoBehaviour {
 		// Unsubscribing stops the messenger from calling a destroyed gate.
 		Messenger.RemoveListener(EventConstants.ARENA_WON, OnOpenGate);
 		Messenger.RemoveListener(EventConstants.ARENA_BEGIN, OnCloseGate);
+		EnemyManager.UnRegisterGate(gameObject);
 	}
 }

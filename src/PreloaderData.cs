@@ -23,4 +23,12 @@ public class PreloaderData : UnityEngine.MonoBehaviour
 	{
 		yield break;
 	}
+
+	/// <summary>
+	/// Runs aRoutine as a coroutine of this object, nested enumerators included.
+	/// </summary>
+	protected UnityEngine.Coroutine StartCoroutineAdvanced(System.Collections.IEnumerator aRoutine)
+	{
+		return StartCoroutine(aRoutine);
+	}
 }

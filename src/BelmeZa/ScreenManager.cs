@@ -73,6 +73,7 @@ namespace BelmeZa
 		private readonly List<ShownScreen> m_Screens = new List<ShownScreen>();
 		private readonly Dictionary<string, Transform> m_Layers = new Dictionary<string, Transform>();
 		private RData m_LoadingScreen;
+		private readonly List<Coroutine> m_Preloads = new List<Coroutine>();
 		#endregion
 
 		protected override void Init()
@@ -300,7 +301,15 @@ namespace BelmeZa
 			{
 				ShowScreen(lLoadingScreen, GetLayerByName(LOADING_LAYER));
 			}
+			foreach (PreloaderData lPreloader in FindObjectsOfType<PreloaderData>())
+			{
+				yield return lPreloader.StartCoroutine(lPreloader.UnLoad());
+			}
 			yield return Application.LoadLevelAsync(aLevelName);
+			foreach (Coroutine lPreload in m_Preloads.ToArray())
+			{
+				yield return lPreload;
+			}
 			if (!RData.IsNullOrEmpty(lLoadingScreen))
 			{
 				HideScreen(lLoadingScreen);
@@ -308,6 +317,19 @@ namespace BelmeZa
 			if (OnLevelChanged != null)
 			{
 				OnLevelChanged(aLevelName);
+			}
+		}
+
+		/// <summary>
+		/// The new level's preloaders start as soon as it is loaded, so their pools are filled before its
+		/// objects start.
+		/// </summary>
+		private void OnLevelWasLoaded(int aLevel)
+		{
+			m_Preloads.Clear();
+			foreach (PreloaderData lPreloader in FindObjectsOfType<PreloaderData>())
+			{
+				m_Preloads.Add(lPreloader.StartCoroutine(lPreloader.PreLoad()));
 			}
 		}
 		#endregion

@@ -14,6 +14,11 @@ namespace UnityEngine
 		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
 		public bool CompareTag(string aTag) { return m_GameObject.tag == aTag; }
+		public Renderer renderer { get { return m_GameObject.renderer; } }
+		public Rigidbody rigidbody { get { return m_GameObject.rigidbody; } }
+		public Collider collider { get { return m_GameObject.collider; } }
+		public Camera camera { get { return m_GameObject.camera; } }
+		public Animation animation { get { return m_GameObject.animation; } }
 		public Component GetComponent(Type aType) { return m_GameObject.GetComponent(aType); }
 		public Component GetComponent(string aType) { return m_GameObject.GetComponent(aType); }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }

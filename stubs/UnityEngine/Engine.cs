@@ -49,6 +49,10 @@ namespace UnityEngine
 					Send(lBehaviour, "Start", null, false);
 				}
 			}
+			foreach (GameObject lGo in s_Objects.ToArray())
+			{
+				if (lGo.activeInHierarchy) lGo.GetComponent<Rigidbody>()?.Integrate(Time.deltaTime);
+			}
 			SendToAll("FixedUpdate");
 			SendToAll("Update");
 			RunCoroutines(false);
@@ -105,6 +109,23 @@ namespace UnityEngine
 			Input.Reset();
 			Resources.Reset();
 			Application.Reset();
+		}
+		#endregion
+
+		#region Physics messages
+		/// <summary>Sends OnTriggerEnter(aOther) to aTarget as the physics engine would: only while aTarget has an enabled trigger collider. Returns whether it was sent.</summary>
+		public static bool SendTriggerEnter(Collider aOther, GameObject aTarget)
+		{
+			Collider lTrigger = aTarget.GetComponent<Collider>();
+			if (lTrigger == null || !lTrigger.enabled || !lTrigger.isTrigger || !aTarget.activeInHierarchy) return false;
+			aTarget.SendMessage("OnTriggerEnter", aOther, SendMessageOptions.DontRequireReceiver);
+			return true;
+		}
+
+		/// <summary>Sends OnCollisionEnter to aTarget as the physics engine would when aOther hits it.</summary>
+		public static void SendCollisionEnter(Collider aOther, GameObject aTarget)
+		{
+			aTarget.SendMessage("OnCollisionEnter", new Collision(aOther, Vector3.zero), SendMessageOptions.DontRequireReceiver);
 		}
 		#endregion
 

@@ -45,6 +45,14 @@ namespace UnityEngine
 		}
 
 		public bool CompareTag(string aTag) { return tag == aTag; }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+
+		/// <summary>Poses the object at aTime of aClip; without a renderer there is nothing to pose.</summary>
+		public void SampleAnimation(AnimationClip aClip, float aTime) { }
 
 		public void SetActive(bool aValue)
 		{

@@ -179,6 +179,16 @@ namespace UnityEngine
 		#endregion
 
 		#region Find
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			List<T> lFound = new List<T>();
+			foreach (GameObject lGo in Engine.AllObjects())
+			{
+				if (lGo.activeInHierarchy) lFound.AddRange(lGo.GetComponents<T>());
+			}
+			return lFound.ToArray();
+		}
+
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			foreach (GameObject lGo in Engine.AllObjects())

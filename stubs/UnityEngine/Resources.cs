@@ -81,7 +81,12 @@ namespace UnityEngine
 		{
 			string lName = LastSegment(aPath);
 			Type lType = FindType(lName);
-			if (lType != null && typeof(ScriptableObject).IsAssignableFrom(lType)) return ScriptableObject.CreateInstance(lType);
+			if (lType != null && typeof(ScriptableObject).IsAssignableFrom(lType))
+			{
+				ScriptableObject lObject = ScriptableObject.CreateInstance(lType);
+				AddPlaceholders(lObject, null);
+				return lObject;
+			}
 			if (lType != null && typeof(MonoBehaviour).IsAssignableFrom(lType)) return BuildPrefab(lName, new[] { lType }, null);
 			if (aType == typeof(Object) || aType == typeof(GameObject)) return BuildPrefab(lName, new Type[0], null);
 			return Blank(aType, lName);
@@ -94,6 +99,7 @@ namespace UnityEngine
 				List<Type> lTypes = new List<Type>();
 				foreach (JsonProperty lProperty in lDocument.RootElement.EnumerateObject())
 				{
+					if (lProperty.Name == "GameObject") continue;
 					Type lType = FindType(lProperty.Name);
 					if (lType == null) throw new InvalidDataException("Resources/" + aPath + ".json names an unknown class " + lProperty.Name);
 					if (typeof(ScriptableObject).IsAssignableFrom(lType))
@@ -101,6 +107,7 @@ namespace UnityEngine
 						ScriptableObject lObject = ScriptableObject.CreateInstance(lType);
 						lObject.name = LastSegment(aPath);
 						Fill(lObject, lProperty.Value);
+						AddPlaceholders(lObject, null);
 						return lObject;
 					}
 					lTypes.Add(lType);
@@ -112,12 +119,17 @@ namespace UnityEngine
 		private static GameObject BuildPrefab(string aName, Type[] aTypes, JsonElement? aData)
 		{
 			GameObject lPrefab = NewPrefab(aName, aTypes);
+			JsonElement lValues;
+			if (aData.HasValue && aData.Value.TryGetProperty("GameObject", out lValues))
+			{
+				if (lValues.TryGetProperty("tag", out JsonElement lTag)) lPrefab.tag = lTag.GetString();
+				if (lValues.TryGetProperty("layer", out JsonElement lLayer)) lPrefab.layer = lLayer.GetInt32();
+			}
 			foreach (Component lComponent in lPrefab.m_Components.ToArray())
 			{
 				if (!(lComponent is MonoBehaviour)) continue;
-				JsonElement lValues;
 				if (aData.HasValue && aData.Value.TryGetProperty(lComponent.GetType().Name, out lValues)) Fill(lComponent, lValues);
-				AddPlaceholders(lComponent);
+				AddPlaceholders(lComponent, lComponent.transform);
 			}
 			return lPrefab;
 		}
@@ -135,23 +147,27 @@ namespace UnityEngine
 
 		/// <summary>Null Object fields get blank placeholders; null lists, strings and serializable classes
 		/// get empty values, as Unity's serializer leaves them.</summary>
-		private static void AddPlaceholders(Component aComponent)
+		private static void AddPlaceholders(object aTarget, Transform aParent)
 		{
-			foreach (FieldInfo lField in SerializedFields(aComponent))
+			foreach (FieldInfo lField in SerializedFields(aTarget))
 			{
-				if (lField.GetValue(aComponent) != null) continue;
+				if (lField.GetValue(aTarget) != null) continue;
 				Type lType = lField.FieldType;
 				object lValue = null;
+				if (aParent == null && (typeof(Component).IsAssignableFrom(lType) || typeof(GameObject) == lType))
+				{
+					continue;
+				}
 				if (typeof(GameObject) == lType)
 				{
 					GameObject lChild = NewPrefab(lField.Name);
-					lChild.transform.SetParent(aComponent.transform, false);
+					lChild.transform.SetParent(aParent, false);
 					lValue = lChild;
 				}
 				else if (typeof(Component).IsAssignableFrom(lType) && !lType.IsAbstract && lType != typeof(Transform))
 				{
 					GameObject lChild = NewPrefab(lField.Name, lType);
-					lChild.transform.SetParent(aComponent.transform, false);
+					lChild.transform.SetParent(aParent, false);
 					lValue = lChild.GetComponent(lType);
 				}
 				else if (typeof(Object).IsAssignableFrom(lType))
@@ -162,7 +178,7 @@ namespace UnityEngine
 				{
 					lValue = EmptyValue(lType);
 				}
-				if (lValue != null) lField.SetValue(aComponent, lValue);
+				if (lValue != null) lField.SetValue(aTarget, lValue);
 			}
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -19,7 +20,12 @@ public abstract class GameTest : IDisposable
 		Engine.Reset();
 		Messenger.Cleanup();
 		ApplicationManager.FoooFoooDone = false;
-		typeof(ManagerLauncher).GetField("OnManagersLaunched", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		foreach (FieldInfo lField in new[] { typeof(ManagerLauncher).GetField("OnManagersLaunched", BindingFlags.Static | BindingFlags.NonPublic) }
+			.Concat(typeof(EnemyManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)))
+		{
+			lField.SetValue(null, null);
+		}
+		EnemyManager.CurrentBoss = GameEnums.Boss.None;
 		m_DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Prepare();
 	}
@@ -71,6 +77,18 @@ public abstract class GameTest : IDisposable
 	{
 		Scenes.Start(Scenes.BOOT);
 		Frame();
+	}
+
+	/// <summary>
+	/// Starts in the HeroSelector scene with the managers launched and the profile loaded, as after the
+	/// title screen, with aHero chosen.
+	/// </summary>
+	protected static void StartInHeroSelector(GameEnums.HEROES aHero)
+	{
+		Scenes.Start(Scenes.HERO_SELECTOR);
+		UnityEngine.Object.Instantiate(Scenes.APPLICATION_MANAGER.target).name = "ApplicationManager";
+		Frame();
+		PlayerProfileManager.Instance.SetCurrentHero(aHero);
 	}
 
 	protected static void Tap()
