@@ -1,6 +1,7 @@
 using BelmeZa;
 using System.Collections;
 using System.Collections.Generic;
+using UnityEngine;
 /// <summary>
 /// Keeps the screens this extension opened on its layer so it can hide them, and removes them again
 /// when the ScreenManager reports their destruction.

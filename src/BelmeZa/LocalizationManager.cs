@@ -1,15 +1,22 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 using UnityEngine;
 
 namespace BelmeZa.Localization
 {
 	/// <summary>
-	/// Holds the language the game's texts are shown in; a change is sent as LOCALIZED_CHANGED.
+	/// The game's texts per language, from Data/Localization.json (language, then key, then text). A
+	/// change of language is sent as LOCALIZED_CHANGED.
 	/// </summary>
 	public class LocalizationManager : MonoSingleton<LocalizationManager>
 	{
 		public const string DEFAULT_LANGUAGE = "en";
+		public const string STRINGS_FILE = "Data/Localization.json";
 
 		private string m_Language = DEFAULT_LANGUAGE;
+		private Dictionary<string, Dictionary<string, string>> m_Strings;
 
 		public string Language
 		{
@@ -19,6 +26,7 @@ namespace BelmeZa.Localization
 		protected override void Init()
 		{
 			DontDestroyOnLoad(gameObject);
+			m_Strings = JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, STRINGS_FILE)));
 		}
 
 		public void SetLanguage(string aLanguage)
@@ -28,6 +36,21 @@ namespace BelmeZa.Localization
 				m_Language = aLanguage;
 				Messenger.Broadcast(EventConstants.LOCALIZED_CHANGED);
 			}
+		}
+
+		/// <summary>
+		/// The text of aKey in the current language; a key with no text there is given back as it is.
+		/// </summary>
+		public string GetString(string aKey)
+		{
+			Dictionary<string, string> lStrings;
+			string lText;
+			if (aKey != null && m_Strings.TryGetValue(m_Language, out lStrings) && lStrings.TryGetValue(aKey, out lText))
+			{
+				return lText;
+			}
+			Debug.LogWarning("No " + m_Language + " text for " + aKey);
+			return aKey;
 		}
 	}
 }

@@ -263,7 +263,7 @@ namespace BelmeZa
 				aShown.m_Object.SetActive(false);
 				Destroy(aShown.m_Object);
 			}
-			if (OnScreenDestroyed != null)
+			if (OnScreenDestroyed != null && aShown.m_Screen != null)
 			{
 				OnScreenDestroyed(aShown.m_Data, aShown.m_Screen);
 			}

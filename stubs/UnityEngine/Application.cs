@@ -76,6 +76,42 @@ namespace UnityEngine
 
 		public static void Quit() { Engine.QuitRequested = true; }
 
+		/// <summary>With no renderer the capture is a blank white PNG of the screen's size, written at aFileName (under persistentDataPath when relative).</summary>
+		public static void CaptureScreenshot(string aFileName)
+		{
+			int lWidth = Screen.width, lHeight = Screen.height;
+			byte[] lRows = new byte[(lWidth * 3 + 1) * lHeight];
+			for (int i = 0; i < lRows.Length; i++) lRows[i] = i % (lWidth * 3 + 1) == 0 ? (byte)0 : (byte)255;
+			MemoryStream lPixels = new MemoryStream();
+			using (System.IO.Compression.ZLibStream lZip = new System.IO.Compression.ZLibStream(lPixels, System.IO.Compression.CompressionLevel.Fastest, true)) lZip.Write(lRows, 0, lRows.Length);
+			using (BinaryWriter lWriter = new BinaryWriter(File.Create(Path.Combine(persistentDataPath, aFileName))))
+			{
+				lWriter.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+				WriteChunk(lWriter, "IHDR", BigEndian(lWidth), BigEndian(lHeight), new byte[] { 8, 2, 0, 0, 0 });
+				WriteChunk(lWriter, "IDAT", lPixels.ToArray());
+				WriteChunk(lWriter, "IEND");
+			}
+		}
+
+		private static byte[] BigEndian(int aValue) { return new[] { (byte)(aValue >> 24), (byte)(aValue >> 16), (byte)(aValue >> 8), (byte)aValue }; }
+
+		private static void WriteChunk(BinaryWriter aWriter, string aType, params byte[][] aParts)
+		{
+			MemoryStream lData = new MemoryStream();
+			lData.Write(System.Text.Encoding.ASCII.GetBytes(aType));
+			foreach (byte[] lPart in aParts) lData.Write(lPart);
+			byte[] lBytes = lData.ToArray();
+			aWriter.Write(BigEndian(lBytes.Length - 4));
+			aWriter.Write(lBytes);
+			uint lCrc = 0xFFFFFFFF;
+			foreach (byte lByte in lBytes)
+			{
+				lCrc ^= lByte;
+				for (int i = 0; i < 8; i++) lCrc = (lCrc & 1) != 0 ? 0xEDB88320 ^ (lCrc >> 1) : lCrc >> 1;
+			}
+			aWriter.Write(BigEndian((int)~lCrc));
+		}
+
 		public static void OpenURL(string aUrl) { Debug.Log("OpenURL: " + aUrl); }
 
 		internal static void Reset()

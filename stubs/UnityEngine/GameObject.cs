@@ -54,11 +54,11 @@ namespace UnityEngine
 		/// <summary>Poses the object at aTime of aClip; without a renderer there is nothing to pose.</summary>
 		public void SampleAnimation(AnimationClip aClip, float aTime) { }
 
-		public void SetActive(bool aValue)
+		public void SetActive(bool value)
 		{
-			if (m_ActiveSelf == aValue) return;
+			if (m_ActiveSelf == value) return;
 			bool lWasActive = activeInHierarchy;
-			m_ActiveSelf = aValue;
+			m_ActiveSelf = value;
 			bool lIsActive = activeInHierarchy;
 			if (!lWasActive && lIsActive) Activate();
 			else if (lWasActive && !lIsActive) Deactivate();

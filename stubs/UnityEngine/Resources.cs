@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources: registered assets first, then the game's data files under Resources/ (a prefab or ScriptableObject whose serialized fields take the file's values), then a prefab named after the path's last segment. A null serialized Object field of such an asset gets a blank placeholder.
+// Stand-in for UnityEngine.Resources: registered assets first, then the game's data files under Resources/ (a prefab, with components, "GameObject" settings and "children", or a ScriptableObject, whose serialized fields take the file's values; "./a/b" names an object inside the prefab), then a prefab named after the path's last segment. A null serialized Object field of such an asset gets a blank placeholder.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,6 +11,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		internal static bool s_BuildingAsset;
+		private static GameObject s_Root;
 		private static readonly Dictionary<string, Object> s_Registered = new Dictionary<string, Object>();
 		private static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
@@ -87,8 +88,8 @@ namespace UnityEngine
 				AddPlaceholders(lObject, null);
 				return lObject;
 			}
-			if (lType != null && typeof(MonoBehaviour).IsAssignableFrom(lType)) return BuildPrefab(lName, new[] { lType }, null);
-			if (aType == typeof(Object) || aType == typeof(GameObject)) return BuildPrefab(lName, new Type[0], null);
+			if (lType != null && typeof(MonoBehaviour).IsAssignableFrom(lType)) return BuildPrefab(lName, new[] { lType });
+			if (aType == typeof(Object) || aType == typeof(GameObject)) return BuildPrefab(lName, new Type[0]);
 			return Blank(aType, lName);
 		}
 
@@ -96,13 +97,10 @@ namespace UnityEngine
 		{
 			using (JsonDocument lDocument = JsonDocument.Parse(aJson))
 			{
-				List<Type> lTypes = new List<Type>();
 				foreach (JsonProperty lProperty in lDocument.RootElement.EnumerateObject())
 				{
-					if (lProperty.Name == "GameObject") continue;
 					Type lType = FindType(lProperty.Name);
-					if (lType == null) throw new InvalidDataException("Resources/" + aPath + ".json names an unknown class " + lProperty.Name);
-					if (typeof(ScriptableObject).IsAssignableFrom(lType))
+					if (lType != null && typeof(ScriptableObject).IsAssignableFrom(lType))
 					{
 						ScriptableObject lObject = ScriptableObject.CreateInstance(lType);
 						lObject.name = LastSegment(aPath);
@@ -110,27 +108,61 @@ namespace UnityEngine
 						AddPlaceholders(lObject, null);
 						return lObject;
 					}
-					lTypes.Add(lType);
 				}
-				return BuildPrefab(LastSegment(aPath), lTypes.ToArray(), lDocument.RootElement);
+				GameObject lPrefab = BuildNode(aPath, LastSegment(aPath), lDocument.RootElement);
+				s_Root = lPrefab;
+				FillNode(lPrefab, lDocument.RootElement);
+				s_Root = null;
+				return lPrefab;
 			}
 		}
 
-		private static GameObject BuildPrefab(string aName, Type[] aTypes, JsonElement? aData)
+		/// <summary>Builds one object of a prefab's data: its components (keys naming classes), "GameObject" (tag,
+		/// layer, active) and "children" (name to node).</summary>
+		private static GameObject BuildNode(string aPath, string aName, JsonElement aNode)
 		{
-			GameObject lPrefab = NewPrefab(aName, aTypes);
-			JsonElement lValues;
-			if (aData.HasValue && aData.Value.TryGetProperty("GameObject", out lValues))
+			List<Type> lTypes = new List<Type>();
+			foreach (JsonProperty lProperty in aNode.EnumerateObject())
 			{
-				if (lValues.TryGetProperty("tag", out JsonElement lTag)) lPrefab.tag = lTag.GetString();
-				if (lValues.TryGetProperty("layer", out JsonElement lLayer)) lPrefab.layer = lLayer.GetInt32();
+				if (lProperty.Name == "GameObject" || lProperty.Name == "children") continue;
+				Type lType = FindType(lProperty.Name);
+				if (lType == null) throw new InvalidDataException("Resources/" + aPath + ".json names an unknown class " + lProperty.Name);
+				lTypes.Add(lType);
 			}
-			foreach (Component lComponent in lPrefab.m_Components.ToArray())
+			GameObject lObject = NewPrefab(aName, lTypes.ToArray());
+			JsonElement lValues;
+			if (aNode.TryGetProperty("GameObject", out lValues))
+			{
+				if (lValues.TryGetProperty("tag", out JsonElement lTag)) lObject.tag = lTag.GetString();
+				if (lValues.TryGetProperty("layer", out JsonElement lLayer)) lObject.layer = lLayer.GetInt32();
+				if (lValues.TryGetProperty("active", out JsonElement lActive)) lObject.SetActive(lActive.GetBoolean());
+			}
+			if (aNode.TryGetProperty("children", out lValues))
+			{
+				foreach (JsonProperty lChild in lValues.EnumerateObject()) BuildNode(aPath, lChild.Name, lChild.Value).transform.SetParent(lObject.transform, false);
+			}
+			return lObject;
+		}
+
+		private static void FillNode(GameObject aObject, JsonElement? aNode)
+		{
+			JsonElement lValues;
+			foreach (Component lComponent in aObject.m_Components.ToArray())
 			{
 				if (!(lComponent is MonoBehaviour)) continue;
-				if (aData.HasValue && aData.Value.TryGetProperty(lComponent.GetType().Name, out lValues)) Fill(lComponent, lValues);
+				if (aNode.HasValue && aNode.Value.TryGetProperty(lComponent.GetType().Name, out lValues)) Fill(lComponent, lValues);
 				AddPlaceholders(lComponent, lComponent.transform);
 			}
+			if (aNode.HasValue && aNode.Value.TryGetProperty("children", out lValues))
+			{
+				foreach (JsonProperty lChild in lValues.EnumerateObject()) FillNode(aObject.transform.Find(lChild.Name).gameObject, lChild.Value);
+			}
+		}
+
+		private static GameObject BuildPrefab(string aName, Type[] aTypes)
+		{
+			GameObject lPrefab = NewPrefab(aName, aTypes);
+			FillNode(lPrefab, null);
 			return lPrefab;
 		}
 
@@ -215,6 +247,14 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>An object of the prefab being built, by its path from the prefab's root ("./a/b").</summary>
+		private static Object InPrefab(string aPath, Type aType)
+		{
+			Transform lFound = s_Root.transform.Find(aPath);
+			if (lFound == null) throw new InvalidDataException(s_Root.name + " has no child " + aPath);
+			return aType == typeof(GameObject) ? (Object)lFound.gameObject : lFound.GetComponent(aType);
+		}
+
 		private static object Convert(JsonElement aValue, Type aType)
 		{
 			if (aValue.ValueKind == JsonValueKind.Null) return null;
@@ -229,7 +269,7 @@ namespace UnityEngine
 			}
 			if (aType.IsEnum) return aValue.ValueKind == JsonValueKind.String ? Enum.Parse(aType, aValue.GetString()) : Enum.ToObject(aType, aValue.GetInt32());
 			if (aType.IsPrimitive) return System.Convert.ChangeType(aValue.ValueKind == JsonValueKind.True || aValue.ValueKind == JsonValueKind.False ? (object)aValue.GetBoolean() : aValue.GetDouble(), aType);
-			if (typeof(Object).IsAssignableFrom(aType)) return Load(aValue.GetString(), aType);
+			if (typeof(Object).IsAssignableFrom(aType)) return aValue.GetString().StartsWith("./") ? InPrefab(aValue.GetString().Substring(2), aType) : Load(aValue.GetString(), aType);
 			if (aType.IsArray)
 			{
 				Array lArray = Array.CreateInstance(aType.GetElementType(), aValue.GetArrayLength());
