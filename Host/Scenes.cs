@@ -87,8 +87,8 @@ public static class Scenes
 
 	/// <summary>
 	/// A level scene: its StandaloneStarter, which lets the level run when the player starts in it, its
-	/// preloader, the main camera, the hero's spawn point, one arena with its spawner and the arena's
-	/// gate; an Endless level also holds its EndlessModeHandler.
+	/// preloader (with the loot orbs), the ground, the main camera, the hero's spawn point, one arena
+	/// with its spawner and the arena's gate; an Endless level also holds its EndlessModeHandler.
 	/// </summary>
 	public static void BuildLevel()
 	{
@@ -99,7 +99,13 @@ public static class Scenes
 
 		PreloadGeneric lPreloader = new GameObject("Preloader").AddComponent<PreloadGeneric>();
 		lPreloader.m_FXEnumToRDataMapRef = FX_MAPPER;
-		lPreloader.m_ObjectToPool = new List<PreloadObject>();
+		lPreloader.m_ObjectToPool = new List<PreloadObject> { Preload("BlueOrb", 10), Preload("BlueOrbBig", 4), Preload("GoldenOrb", 4), Preload("GoldenOrbBig", 2) };
+
+		GameObject lGround = new GameObject("Ground");
+		lGround.layer = LayerConstants.GROUND;
+		lGround.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
+		lGround.transform.position = new Vector3(0f, -0.5f, 0f);
+		lGround.AddComponent<GroundContact>();
 
 		GameObject lCamera = new GameObject("MainCamera", typeof(Camera), typeof(GameCamera));
 		lCamera.tag = "MainCamera";
@@ -122,10 +128,22 @@ public static class Scenes
 		lArenaObject.SetActive(true);
 
 		new GameObject("ArenaGate", typeof(BoxCollider), typeof(ArenaGate)).transform.position = new Vector3(0f, -8f, 32f);
+		if (Application.loadedLevelName == "Water04")
+		{
+			new GameObject("PreloaderWater04").AddComponent<PreloadWater04>().m_ObjectToPool = new List<PreloadObject> { Preload("BlueOrb", 5) };
+		}
 		if (Application.loadedLevelName.EndsWith("Endless"))
 		{
 			new GameObject("EndlessModeHandler", typeof(EndlessModeHandler));
 		}
+	}
+
+	private static PreloadObject Preload(string aLoot, int aAmount)
+	{
+		PreloadObject lPreload = new PreloadObject();
+		lPreload.m_ObjToPreload = new RData("Loot", aLoot, typeof(GameObject));
+		lPreload.m_Amount = aAmount;
+		return lPreload;
 	}
 
 	private static EnemyGroupData Group(RData aEnemy, int aCount)

@@ -162,6 +162,24 @@ public static class GameEnums
 	}
 
 	/// <summary>
+	/// The name the hero's rig bones start with: a special edition uses its base hero's rig.
+	/// </summary>
+	public static string Prepend(this HEROES aHero)
+	{
+		switch (aHero)
+		{
+			case HEROES.TAHU_FIRE_SPECIAL:
+				return HEROES.TAHU_FIRE.ToRData().name;
+			case HEROES.KOPAKA_ICE_SPECIAL:
+				return HEROES.KOPAKA_ICE.ToRData().name;
+			case HEROES.ONUA_EARTH_SPECIAL:
+				return HEROES.ONUA_EARTH.ToRData().name;
+			default:
+				return aHero.ToRData().name;
+		}
+	}
+
+	/// <summary>
 	/// The id of the last level of an element's map: four levels per element, five Ruined City stages.
 	/// </summary>
 	public static int GetHighestMapLevel(ELEMENTS aElement)

@@ -121,10 +121,11 @@ namespace UnityEngine
 		public void MoveRotation(Quaternion aRotation) { transform.rotation = aRotation; }
 		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
 
-		/// <summary>Moves the body by its velocity over one frame and applies its drag (no gravity: there is no ground).</summary>
+		/// <summary>Moves the body by its velocity over one frame, with gravity and drag.</summary>
 		internal void Integrate(float aDelta)
 		{
 			if (isKinematic || aDelta <= 0f) return;
+			if (useGravity) velocity += Physics.gravity * aDelta;
 			transform.position += velocity * aDelta;
 			velocity *= Mathf.Clamp01(1f - drag * aDelta);
 		}
@@ -144,6 +145,7 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = -5;
 		public const int AllLayers = -1;
+		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
 		public static Collider[] OverlapSphere(Vector3 aPosition, float aRadius) { return OverlapSphere(aPosition, aRadius, AllLayers); }
 
