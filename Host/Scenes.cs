@@ -14,6 +14,7 @@ public static class Scenes
 	public static readonly RData FX_MAPPER = new RData("FX", "FXEnumToRDataMapper", typeof(FXEnumToRDataMapper));
 	public static readonly RData SPIDER = new RData("Prefabs/Enemies", "SpiderEnemy", typeof(GameObject));
 	public static readonly RData SKULL_WARRIOR = new RData("Prefabs/Enemies", "SkullWarriorMelee", typeof(GameObject));
+	public static readonly RData PASTILLE = new RData("Prefabs", "SpiderPastille", typeof(GameObject));
 
 	/// <summary>
 	/// Registers every scene the game can load.
@@ -87,7 +88,7 @@ public static class Scenes
 
 	/// <summary>
 	/// A level scene: its StandaloneStarter, which lets the level run when the player starts in it, its
-	/// preloader (with the loot orbs), the ground, the main camera, the hero's spawn point, one arena
+	/// preloader (enemies, their pastilles and the loot orbs), the ground, the main camera, the hero's spawn point, one arena
 	/// with its spawner and the arena's gate; an Endless level also holds its EndlessModeHandler.
 	/// </summary>
 	public static void BuildLevel()
@@ -99,7 +100,11 @@ public static class Scenes
 
 		PreloadGeneric lPreloader = new GameObject("Preloader").AddComponent<PreloadGeneric>();
 		lPreloader.m_FXEnumToRDataMapRef = FX_MAPPER;
-		lPreloader.m_ObjectToPool = new List<PreloadObject> { Preload("BlueOrb", 10), Preload("BlueOrbBig", 4), Preload("GoldenOrb", 4), Preload("GoldenOrbBig", 2) };
+		lPreloader.m_ObjectToPool = new List<PreloadObject>
+		{
+			Preload(SPIDER, 3), Preload(SKULL_WARRIOR, 3), Preload(PASTILLE, 6), Preload(new RData("FX", "Orb_PickedUp", typeof(GameObject)), 4),
+			Preload(Loot("BlueOrb"), 10), Preload(Loot("BlueOrbBig"), 4), Preload(Loot("GoldenOrb"), 4), Preload(Loot("GoldenOrbBig"), 2)
+		};
 
 		GameObject lGround = new GameObject("Ground");
 		lGround.layer = LayerConstants.GROUND;
@@ -130,7 +135,7 @@ public static class Scenes
 		new GameObject("ArenaGate", typeof(BoxCollider), typeof(ArenaGate)).transform.position = new Vector3(0f, -8f, 32f);
 		if (Application.loadedLevelName == "Water04")
 		{
-			new GameObject("PreloaderWater04").AddComponent<PreloadWater04>().m_ObjectToPool = new List<PreloadObject> { Preload("BlueOrb", 5) };
+			new GameObject("PreloaderWater04").AddComponent<PreloadWater04>().m_ObjectToPool = new List<PreloadObject> { Preload(Loot("BlueOrb"), 5) };
 		}
 		if (Application.loadedLevelName.EndsWith("Endless"))
 		{
@@ -138,10 +143,15 @@ public static class Scenes
 		}
 	}
 
-	private static PreloadObject Preload(string aLoot, int aAmount)
+	private static RData Loot(string aName)
+	{
+		return new RData("Loot", aName, typeof(GameObject));
+	}
+
+	private static PreloadObject Preload(RData aPrefab, int aAmount)
 	{
 		PreloadObject lPreload = new PreloadObject();
-		lPreload.m_ObjToPreload = new RData("Loot", aLoot, typeof(GameObject));
+		lPreload.m_ObjToPreload = aPrefab;
 		lPreload.m_Amount = aAmount;
 		return lPreload;
 	}

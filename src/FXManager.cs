@@ -93,7 +93,7 @@ public class FXManager : MonoSingleton<FXManager>
     }
 
     /// <summary>
-    /// Get Fx from pool, deactivated.
+    /// Get Fx from pool.
     /// </summary>
     public GameObject GetFromPool(RData aRData)
     {
@@ -107,7 +107,7 @@ public class FXManager : MonoSingleton<FXManager>
         return _res;
     }
 
-    public PlayingFX PlaySpiderFX(ESpiderFX aSpiderFX, Vector3 aPos, Vector3 aOrientation, float aDuration, bool aIsMandatory)
+    public PlayingFX PlaySpiderFX(ESpiderFX aSpiderFX, Vector3 aPos, Vector3 aOrientation, float aDuration = 1f, bool aIsMandatory = false)
     {
         RData rdata = mFXEnumToRDataMap.GetSpiderFXRData(aSpiderFX);
         return PlayFXByRData(rdata, aPos, aOrientation, aDuration, aIsMandatory);
@@ -118,7 +118,7 @@ public class FXManager : MonoSingleton<FXManager>
         return mFXEnumToRDataMap.GetHeroFXRData(aHeroFX, aHeroType);
     }
 
-    public PlayingFX PlayHeroFX(EHeroFX aHeroFX, GameEnums.HEROES aHeroType, Vector3 aPos, Vector3 aOrientation, float aDuration, bool aIsMandatory)
+    public PlayingFX PlayHeroFX(EHeroFX aHeroFX, GameEnums.HEROES aHeroType, Vector3 aPos, Vector3 aOrientation, float aDuration = 1f, bool aIsMandatory = false)
     {
         RData rdata = mFXEnumToRDataMap.GetHeroFXRData(aHeroFX, aHeroType);
         return PlayFXByRData(rdata, aPos, aOrientation, aDuration, aIsMandatory);

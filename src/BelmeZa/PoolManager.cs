@@ -88,11 +88,21 @@ namespace BelmeZa
 			return m_Pools.ContainsKey(aType);
 		}
 
+		public GameObject GetObjectForType(string aType)
+		{
+			return GetObjectForType(aType, true, false);
+		}
+
+		public GameObject GetObjectForType(string aType, bool aOnlyPooled)
+		{
+			return GetObjectForType(aType, true, aOnlyPooled);
+		}
+
 		/// <summary>
 		/// Hands out a free instance of the pool named aType, active or not as aActivate says. When none is
 		/// free a new one is made, unless aOnlyPooled. Null when there is no such pool.
 		/// </summary>
-		public GameObject GetObjectForType(string aType, bool aActivate = true, bool aOnlyPooled = false)
+		public GameObject GetObjectForType(string aType, bool aActivate, bool aOnlyPooled)
 		{
 			Pool lPool;
 			if (!m_Pools.TryGetValue(aType, out lPool) || lPool.m_Prefab == null)

@@ -51,6 +51,7 @@ namespace UnityEngine
 			}
 			foreach (GameObject lGo in s_Objects.ToArray())
 			{
+				lGo.GetComponent<Animator>()?.Tick();
 				if (lGo.activeInHierarchy) lGo.GetComponent<Rigidbody>()?.Integrate(Time.deltaTime);
 			}
 			SendToAll("FixedUpdate");

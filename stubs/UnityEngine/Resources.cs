@@ -149,9 +149,8 @@ namespace UnityEngine
 			JsonElement lValues;
 			foreach (Component lComponent in aObject.m_Components.ToArray())
 			{
-				if (!(lComponent is MonoBehaviour)) continue;
 				if (aNode.HasValue && aNode.Value.TryGetProperty(lComponent.GetType().Name, out lValues)) Fill(lComponent, lValues);
-				AddPlaceholders(lComponent, lComponent.transform);
+				if (lComponent is MonoBehaviour) AddPlaceholders(lComponent, lComponent.transform);
 			}
 			if (aNode.HasValue && aNode.Value.TryGetProperty("children", out lValues))
 			{
@@ -242,8 +241,10 @@ namespace UnityEngine
 				{
 					if (lCandidate.Name == lProperty.Name) { lField = lCandidate; break; }
 				}
-				if (lField == null) throw new InvalidDataException(aTarget.GetType().Name + " has no serialized field " + lProperty.Name);
-				lField.SetValue(aTarget, Convert(lProperty.Value, lField.FieldType));
+				PropertyInfo lSetter = lField == null && !(aTarget is MonoBehaviour) ? aTarget.GetType().GetProperty(lProperty.Name) : null;
+				if (lField == null && (lSetter == null || !lSetter.CanWrite)) throw new InvalidDataException(aTarget.GetType().Name + " has no serialized field " + lProperty.Name);
+				if (lField != null) lField.SetValue(aTarget, Convert(lProperty.Value, lField.FieldType));
+				else lSetter.SetValue(aTarget, Convert(lProperty.Value, lSetter.PropertyType));
 			}
 		}
 

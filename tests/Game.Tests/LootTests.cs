@@ -76,17 +76,20 @@ public class LootTests : GameTest
 		lNear.GetComponent<LootableObject>().SpawnAt(Hero.transform.position + new Vector3(3f, 0f, 0f));
 		GameObject lFar = LootManager.Instance.GetFromPool(new RData("Loot", "GoldenOrb", typeof(GameObject)));
 		lFar.GetComponent<LootableObject>().SpawnAt(Hero.transform.position + new Vector3(40f, 0f, 0f));
-		Run(0.5f);
+		Run(0.3f);
 		Assert.True(lNear.transform.position.y > 0.8f);
-		Run(2.5f);
+		Run(1.5f);
+		Assert.True(lNear.rigidbody.isKinematic);
+		Assert.InRange(lNear.transform.position.y, 1.1f, 1.7f);
+		Hero.transform.position = lNear.transform.position.ToZeroY() + new Vector3(2f, 0f, 0f);
+		Run(1f);
 		Assert.Equal(5, Hero.BlueEnergy);
 		Assert.False(lNear.activeSelf);
 		Assert.Same(PoolManager.Instance.transform, lNear.transform.parent);
 		Assert.True(lFar.activeSelf);
 		Assert.True(lFar.rigidbody.isKinematic);
-		Assert.InRange(lFar.transform.position.y, 1.1f, 1.7f);
 
-		Run(5f);
+		Run(4f);
 		Assert.False(lFar.activeSelf);
 		Assert.Equal(0, Hero.GoldEnergy);
 		lFar = LootManager.Instance.GetFromPool(new RData("Loot", "GoldenOrb", typeof(GameObject)));
