@@ -73,9 +73,9 @@ public class LootTests : GameTest
 	{
 		StartLevel();
 		GameObject lNear = LootManager.Instance.GetFromPool(new RData("Loot", "BlueOrbBig", typeof(GameObject)));
-		lNear.GetComponent<LootableObject>().SpawnAt(Hero.transform.position + new Vector3(3f, 0f, 0f));
+		lNear.GetComponent<LootableObject>().SpawnAt(Hero.transform.position + new Vector3(30f, 0f, 0f));
 		GameObject lFar = LootManager.Instance.GetFromPool(new RData("Loot", "GoldenOrb", typeof(GameObject)));
-		lFar.GetComponent<LootableObject>().SpawnAt(Hero.transform.position + new Vector3(40f, 0f, 0f));
+		lFar.GetComponent<LootableObject>().SpawnAt(Hero.transform.position + new Vector3(-40f, 0f, 0f));
 		Run(0.3f);
 		Assert.True(lNear.transform.position.y > 0.8f);
 		Run(1.5f);
