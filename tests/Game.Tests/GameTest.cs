@@ -26,7 +26,7 @@ public abstract class GameTest : IDisposable
 			lField.SetValue(null, null);
 		}
 		EnemyManager.CurrentBoss = GameEnums.Boss.None;
-		Random.InitState(1);
+		UnityEngine.Random.InitState(1);
 		m_DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Prepare();
 	}
