@@ -14,7 +14,7 @@ public class PlayerController : MonoBehaviour
 	public GameEnums.HEROES m_HeroType;
 	public GameObject m_Protector;
 	public GameObject m_SpawnPoint;
-	public float m_AttackRange = 4f;
+	public float m_AttackRange = 6f;
 	public float m_MoveSpeed = 8f;
 	public float m_KODuration = 3f;
 	public int m_ScorePerHit = 100;
