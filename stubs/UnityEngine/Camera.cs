@@ -1,8 +1,12 @@
 // Stand-in for UnityEngine.Camera: values only, no rendering. main is the enabled camera tagged MainCamera.
 namespace UnityEngine
 {
+	[System.Flags]
+	public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
+
 	public sealed class Camera : Behaviour
 	{
+		public DepthTextureMode depthTextureMode { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public float depth { get; set; }
 		public float fieldOfView { get; set; } = 60f;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Color: RGBA values, named colours and Lerp.
+// Stand-in for UnityEngine.Color and Gradient: RGBA values, named colours, Lerp, and gradients evaluated for real.
 using System;
 
 namespace UnityEngine
@@ -26,5 +26,52 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Color c && c == this; }
 		public override int GetHashCode() { return r.GetHashCode() ^ g.GetHashCode() << 2 ^ b.GetHashCode() >> 2 ^ a.GetHashCode() >> 1; }
 		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
+	}
+}
+
+namespace UnityEngine
+{
+	[System.Serializable]
+	public struct GradientColorKey
+	{
+		public Color color;
+		public float time;
+		public GradientColorKey(Color aColor, float aTime) { color = aColor; time = aTime; }
+	}
+
+	[System.Serializable]
+	public struct GradientAlphaKey
+	{
+		public float alpha;
+		public float time;
+		public GradientAlphaKey(float aAlpha, float aTime) { alpha = aAlpha; time = aTime; }
+	}
+
+	/// <summary>Colour and alpha keys blended linearly; before the first key and after the last the end values hold.</summary>
+	[System.Serializable]
+	public class Gradient
+	{
+		public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
+		public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
+
+		public void SetKeys(GradientColorKey[] aColorKeys, GradientAlphaKey[] aAlphaKeys) { colorKeys = aColorKeys; alphaKeys = aAlphaKeys; }
+
+		public Color Evaluate(float aTime)
+		{
+			Color lColor = Blend(colorKeys.Length, i => colorKeys[i].time, i => colorKeys[i].color, aTime);
+			lColor.a = Blend(alphaKeys.Length, i => alphaKeys[i].time, i => new Color(alphaKeys[i].alpha, 0f, 0f, 0f), aTime).r;
+			return lColor;
+		}
+
+		private static Color Blend(int aCount, System.Func<int, float> aTime, System.Func<int, Color> aValue, float aAt)
+		{
+			if (aCount == 0) return Color.white;
+			if (aAt <= aTime(0)) return aValue(0);
+			for (int i = 1; i < aCount; i++)
+			{
+				if (aAt <= aTime(i)) return Color.Lerp(aValue(i - 1), aValue(i), (aAt - aTime(i - 1)) / (aTime(i) - aTime(i - 1)));
+			}
+			return aValue(aCount - 1);
+		}
 	}
 }
