@@ -12,7 +12,7 @@ public class AutoRotate : MonoBehaviour {
 		
 		// Rotation is in degrees per second per axis. Scaling by deltaTime keeps speed independent
 		// of frame rate.
-		if(localSpace !=true)
+		if(localSpace == true)
 			transform.Rotate(rotation * Time.deltaTime, Space.Self);
 		else
 			transform.Rotate(rotation * Time.deltaTime, Space.World);
