@@ -14,7 +14,7 @@ public static class Program
 	public const float FRAME_SECONDS = 1f / 30f;
 
 	private const string HELP =
-		"commands: wait SECONDS | frame [N] | tap [X Y] | key NAME | call METHOD [ARGS...] | trigger OBJECT | screens | objects | help | quit";
+		"commands: wait SECONDS | frame [N] | tap [X Y] | key NAME | button LABEL | call METHOD [ARGS...] | trigger OBJECT | screens | objects | help | quit";
 
 	public static int Main(string[] aArgs)
 	{
@@ -77,6 +77,10 @@ public static class Program
 				break;
 			case "key":
 				Press(Enum.Parse(typeof(KeyCode), aWords[1], true));
+				break;
+			case "button":
+				GUI.Press(string.Join(" ", aWords, 1, aWords.Length - 1).Replace("\\n", "\n"));
+				Engine.Step(FRAME_SECONDS);
 				break;
 			case "call":
 				Call(aWords);

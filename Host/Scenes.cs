@@ -10,6 +10,7 @@ public static class Scenes
 {
 	public const string BOOT = "Boot";
 	public const string HERO_SELECTOR = "HeroSelector";
+	public const string FLURRY_TEST = "FlurryAnalyticsTest";
 	public static readonly RData APPLICATION_MANAGER = new RData("Prefabs", "ApplicationManager", typeof(GameObject));
 	public static readonly RData FX_MAPPER = new RData("FX", "FXEnumToRDataMapper", typeof(FXEnumToRDataMapper));
 	public static readonly RData SPIDER = new RData("Prefabs/Enemies", "SpiderEnemy", typeof(GameObject));
@@ -23,6 +24,7 @@ public static class Scenes
 	{
 		Engine.RegisterScene(BOOT, BuildBoot);
 		Engine.RegisterScene(HERO_SELECTOR, BuildHeroSelector);
+		Engine.RegisterScene(FLURRY_TEST, BuildFlurryTest);
 		foreach (GameEnums.ELEMENTS lElement in System.Enum.GetValues(typeof(GameEnums.ELEMENTS)))
 		{
 			for (int i = 1; i <= GameEnums.GetHighestMapLevel(lElement); i++)
@@ -50,6 +52,10 @@ public static class Scenes
 		else if (aScene == HERO_SELECTOR)
 		{
 			BuildHeroSelector();
+		}
+		else if (aScene == FLURRY_TEST)
+		{
+			BuildFlurryTest();
 		}
 		else
 		{
@@ -84,6 +90,14 @@ public static class Scenes
 			lLevel.m_Heroes[(int)lHero] = lHeroObject;
 		}
 		lScript.SetActive(true);
+	}
+
+	/// <summary>
+	/// The analytics test scene: its screen of six buttons.
+	/// </summary>
+	public static void BuildFlurryTest()
+	{
+		new GameObject("FlurryAnalyticsTest", typeof(FlurryAnalyticsTest));
 	}
 
 	/// <summary>

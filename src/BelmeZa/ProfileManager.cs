@@ -60,8 +60,8 @@ namespace BelmeZa
 		}
 
 		/// <summary>
-		/// Writes the profile's file through its save callback. aAllowCloudBackup is kept for the platforms
-		/// that back files up; the file is written the same way here.
+		/// Writes the profile's file through its save callback; without aAllowCloudBackup the file is
+		/// flagged to stay out of the platform's cloud backup.
 		/// </summary>
 		public void SaveDataToFile(string aName, bool aAllowCloudBackup)
 		{
@@ -73,6 +73,14 @@ namespace BelmeZa
 				m_Profiles[aName].m_OnSave(lWriter);
 			}
 			File.Move(lTemp, lPath, true);
+			if (aAllowCloudBackup)
+			{
+				CloudBackupUtil.ResetNoBackupFlag(lPath);
+			}
+			else
+			{
+				CloudBackupUtil.SetNoBackupFlag(lPath);
+			}
 		}
 
 		/// <summary>

@@ -41,6 +41,7 @@ namespace UnityEngine
 		{
 			Time.Advance(aDeltaSeconds);
 			Input.BeginFrame();
+			GUI.BeginFrame();
 			foreach (MonoBehaviour lBehaviour in LiveBehaviours())
 			{
 				if (!lBehaviour.m_Started && lBehaviour.isActiveAndEnabled && !lBehaviour.m_Destroyed)
