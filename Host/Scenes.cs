@@ -15,6 +15,8 @@ public static class Scenes
 	public static readonly RData FX_MAPPER = new RData("FX", "FXEnumToRDataMapper", typeof(FXEnumToRDataMapper));
 	public static readonly RData SPIDER = new RData("Prefabs/Enemies", "SpiderEnemy", typeof(GameObject));
 	public static readonly RData SKULL_WARRIOR = new RData("Prefabs/Enemies", "SkullWarriorMelee", typeof(GameObject));
+	public static readonly string[] BOSS_LEVELS = { "TheBattleArena", "Makers_Crypt", "Great_Forge_Entrance", "TheInnerForge" };
+	public static readonly string[] BOSSES = { "BossSkullBasher", "BossScorpio", "BossSkullSlicer", "BossSkullGrinder" };
 	public static readonly RData PASTILLE = new RData("Prefabs", "SpiderPastille", typeof(GameObject));
 
 	/// <summary>
@@ -29,13 +31,15 @@ public static class Scenes
 		{
 			for (int i = 1; i <= GameEnums.GetHighestMapLevel(lElement); i++)
 			{
-				Engine.RegisterScene(GameEnums.GetLevelName(lElement) + "0" + i, BuildLevel);
+				Engine.RegisterScene(GameEnums.GetLevelName(lElement) + "0" + i, i == GameEnums.GetHighestMapLevel(lElement) ? (System.Action)(() => BuildBossLevel("BossLordSkullSpider")) : BuildLevel);
 			}
 			Engine.RegisterScene(GameEnums.GetLevelName(lElement) + "Endless", BuildLevel);
 		}
-		foreach (string lName in new[] { "RuinBridge", "TheBattleArena", "Makers_Crypt", "Great_Forge_Entrance", "TheInnerForge" })
+		Engine.RegisterScene("RuinBridge", BuildLevel);
+		for (int i = 0; i < BOSS_LEVELS.Length; i++)
 		{
-			Engine.RegisterScene(lName, BuildLevel);
+			string lBoss = BOSSES[i];
+			Engine.RegisterScene(BOSS_LEVELS[i], () => BuildBossLevel(lBoss));
 		}
 	}
 
@@ -45,22 +49,6 @@ public static class Scenes
 	public static void Start(string aScene)
 	{
 		Application.StartWithLevel(aScene);
-		if (aScene == BOOT)
-		{
-			BuildBoot();
-		}
-		else if (aScene == HERO_SELECTOR)
-		{
-			BuildHeroSelector();
-		}
-		else if (aScene == FLURRY_TEST)
-		{
-			BuildFlurryTest();
-		}
-		else
-		{
-			BuildLevel();
-		}
 	}
 
 	/// <summary>
@@ -107,6 +95,89 @@ public static class Scenes
 	/// </summary>
 	public static void BuildLevel()
 	{
+		BuildLevelBase();
+
+		GameObject lArenaObject = new GameObject("Arena");
+		lArenaObject.SetActive(false);
+		lArenaObject.transform.position = new Vector3(0f, 0f, 20f);
+		BoxCollider lTrigger = lArenaObject.AddComponent<BoxCollider>();
+		lTrigger.isTrigger = true;
+		lTrigger.size = new Vector3(20f, 4f, 20f);
+		ArenaScript lArena = lArenaObject.AddComponent<ArenaScript>();
+		lArena.m_EnemyGroups = new List<EnemyGroupData> { Group(SPIDER, 3), Group(SKULL_WARRIOR, 2) };
+		lArena.m_MaxEnemyCount = 3;
+		lArena.m_IsLastArena = true;
+		GameObject lSpawner = new GameObject("EnemySpawner", typeof(EnemySpawner));
+		lSpawner.transform.SetParent(lArenaObject.transform, false);
+		lSpawner.transform.localPosition = new Vector3(0f, 0f, 5f);
+		lArenaObject.SetActive(true);
+
+		new GameObject("ArenaGate", typeof(BoxCollider), typeof(ArenaGate)).transform.position = new Vector3(0f, -8f, 32f);
+		if (Application.loadedLevelName.EndsWith("Endless"))
+		{
+			new GameObject("EndlessModeHandler", typeof(EndlessModeHandler));
+		}
+	}
+
+	/// <summary>
+	/// A boss level: the level's base, the boss battle trigger, two spawners, the arches the spider
+	/// bosses jump to, the boss (from its prefab) with its level end sequence and two end points, and
+	/// the boss health bar.
+	/// </summary>
+	public static void BuildBossLevel(string aBoss)
+	{
+		BuildLevelBase();
+		GameObject lStarter = new GameObject("BossBattleStarter");
+		lStarter.SetActive(false);
+		BoxCollider lTrigger = lStarter.AddComponent<BoxCollider>();
+		lTrigger.isTrigger = true;
+		lTrigger.size = new Vector3(20f, 4f, 4f);
+		lStarter.transform.position = new Vector3(0f, 0f, 10f);
+		lStarter.AddComponent<BossBattleStarter>();
+		lStarter.SetActive(true);
+
+		List<EnemySpawner> lSpawners = new List<EnemySpawner>();
+		List<GameObject> lArches = new List<GameObject>();
+		foreach (float lX in new[] { -10f, 10f })
+		{
+			GameObject lSpawner = new GameObject("EnemySpawner", typeof(EnemySpawner));
+			lSpawner.transform.position = new Vector3(lX, 0f, 18f);
+			lSpawners.Add(lSpawner.GetComponent<EnemySpawner>());
+			GameObject lArch = new GameObject("Arch");
+			lArch.transform.position = new Vector3(lX, 0f, 26f);
+			lArches.Add(lArch);
+		}
+		GameObject lFirstEnd = new GameObject("EndPoint1");
+		lFirstEnd.transform.position = new Vector3(0f, 0f, 35f);
+		GameObject lSecondEnd = new GameObject("EndPoint2");
+		lSecondEnd.transform.position = new Vector3(0f, 0f, 45f);
+
+		GameObject lBoss = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Bosses/" + aBoss));
+		lBoss.name = aBoss;
+		lBoss.transform.position = new Vector3(0f, 0f, 22f);
+		lBoss.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+		foreach (MonoBehaviour lScript in lBoss.GetComponents<MonoBehaviour>())
+		{
+			System.Type lType = lScript.GetType();
+			lType.GetField("m_Spawner")?.SetValue(lScript, lSpawners[0]);
+			lType.GetField("m_Spawners")?.SetValue(lScript, lSpawners);
+			lType.GetField("m_ArchList")?.SetValue(lScript, lArches);
+		}
+		BossLevelEndSequence lEnd = lBoss.AddComponent<BossLevelEndSequence>();
+		lEnd.m_FirstEndPointRef = lFirstEnd.transform;
+		lEnd.m_SecondEndPointRef = lSecondEnd.transform;
+
+		GameObject lBar = new GameObject("BossHealthBar", typeof(Animator), typeof(UILabel));
+		lBar.SetActive(false);
+		lBar.AddComponent<BossHealthBar>().m_EnemyCountLabel = lBar.GetComponent<UILabel>();
+		lBar.SetActive(true);
+	}
+
+	/// <summary>
+	/// What every level holds.
+	/// </summary>
+	private static void BuildLevelBase()
+	{
 		GameObject lStarter = new GameObject("StandaloneStarter");
 		lStarter.SetActive(false);
 		lStarter.AddComponent<StandaloneStarter>().m_ApplicationManagerPrefab = APPLICATION_MANAGER;
@@ -131,29 +202,9 @@ public static class Scenes
 		new GameObject("SpawnPoint", typeof(SpawnPoint));
 		new GameObject("Swipe", typeof(SwipeDetector));
 
-		GameObject lArenaObject = new GameObject("Arena");
-		lArenaObject.SetActive(false);
-		lArenaObject.transform.position = new Vector3(0f, 0f, 20f);
-		BoxCollider lTrigger = lArenaObject.AddComponent<BoxCollider>();
-		lTrigger.isTrigger = true;
-		lTrigger.size = new Vector3(20f, 4f, 20f);
-		ArenaScript lArena = lArenaObject.AddComponent<ArenaScript>();
-		lArena.m_EnemyGroups = new List<EnemyGroupData> { Group(SPIDER, 3), Group(SKULL_WARRIOR, 2) };
-		lArena.m_MaxEnemyCount = 3;
-		lArena.m_IsLastArena = true;
-		GameObject lSpawner = new GameObject("EnemySpawner", typeof(EnemySpawner));
-		lSpawner.transform.SetParent(lArenaObject.transform, false);
-		lSpawner.transform.localPosition = new Vector3(0f, 0f, 5f);
-		lArenaObject.SetActive(true);
-
-		new GameObject("ArenaGate", typeof(BoxCollider), typeof(ArenaGate)).transform.position = new Vector3(0f, -8f, 32f);
 		if (Application.loadedLevelName == "Water04")
 		{
 			new GameObject("PreloaderWater04").AddComponent<PreloadWater04>().m_ObjectToPool = new List<PreloadObject> { Preload(Loot("BlueOrb"), 5) };
-		}
-		if (Application.loadedLevelName.EndsWith("Endless"))
-		{
-			new GameObject("EndlessModeHandler", typeof(EndlessModeHandler));
 		}
 	}
 

@@ -15,6 +15,7 @@ public class PlayerController : MonoBehaviour
 	public GameObject m_Protector;
 	public GameObject m_SpawnPoint;
 	public float m_AttackRange = 6f;
+	public float m_DashRange = 25f;
 	public float m_MoveSpeed = 8f;
 	public float m_KODuration = 3f;
 	public int m_ScorePerHit = 100;
@@ -115,8 +116,8 @@ public class PlayerController : MonoBehaviour
 
 	#region Attack
 	/// <summary>
-	/// Tags the nearest enemy in reach and hits it, lunging to it when movements are on. A shielded
-	/// target blocks the hit and ends the combo.
+	/// Tags the nearest enemy in reach and hits it. With movements on, the reach is the dash range and
+	/// the hero lunges to the target. A shielded target blocks the hit and ends the combo.
 	/// </summary>
 	private void Attack()
 	{
@@ -147,18 +148,25 @@ public class PlayerController : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The nearest enemy in reach, an unshielded one before a shielded one.
+	/// </summary>
 	private BaseAttackableObject FindNearestEnemy()
 	{
 		BaseAttackableObject lNearest = null;
-		float lNearestDistance = float.MaxValue;
-		foreach (Collider lCollider in Physics.OverlapSphere(transform.position, m_AttackRange, 1 << LayerConstants.ENEMY))
+		float lNearestScore = float.MaxValue;
+		foreach (Collider lCollider in Physics.OverlapSphere(transform.position, mMovementsEnabled ? m_DashRange : m_AttackRange, (1 << LayerConstants.ENEMY) | (1 << LayerConstants.BOSS_SPIDER)))
 		{
 			BaseAttackableObject lEnemy = lCollider.GetComponent<BaseAttackableObject>();
-			float lDistance = Vector3.Distance(transform.position, lCollider.transform.position);
-			if (lEnemy != null && lDistance < lNearestDistance)
+			if (lEnemy == null)
+			{
+				continue;
+			}
+			float lScore = Vector3.Distance(transform.position, lCollider.transform.position) + (lEnemy.IsShielded() ? m_DashRange : 0f);
+			if (lScore < lNearestScore)
 			{
 				lNearest = lEnemy;
-				lNearestDistance = lDistance;
+				lNearestScore = lScore;
 			}
 		}
 		return lNearest;

@@ -68,10 +68,11 @@ namespace UnityEngine
 			s_PendingOperation = null;
 		}
 
-		/// <summary>Makes aName the running level without a load, as the player does for its first scene.</summary>
+		/// <summary>Stand-in entry: starts the player in aName, as Unity starts with the first scene of the build: the scene's builder runs, with no level change before it.</summary>
 		public static void StartWithLevel(string aName)
 		{
 			loadedLevelName = aName;
+			Engine.BuildScene(aName);
 		}
 
 		public static void Quit() { Engine.QuitRequested = true; }

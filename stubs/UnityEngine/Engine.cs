@@ -33,6 +33,12 @@ namespace UnityEngine
 		public static void RegisterScene(string aSceneName, Action aBuilder) { s_SceneBuilders[aSceneName] = aBuilder; }
 
 		internal static bool HasScene(string aSceneName) { return s_SceneBuilders.ContainsKey(aSceneName); }
+
+		internal static void BuildScene(string aSceneName)
+		{
+			Action lBuilder;
+			if (s_SceneBuilders.TryGetValue(aSceneName, out lBuilder)) lBuilder();
+		}
 		#endregion
 
 		#region Frame
@@ -347,8 +353,7 @@ namespace UnityEngine
 				if (lGo.transform.parent == null && !lGo.m_KeepOnLoad && !lGo.m_Destroyed) lGo.DestroyNow();
 			}
 			Application.SetLoadedLevel(lLevel);
-			Action lBuilder;
-			if (s_SceneBuilders.TryGetValue(lLevel, out lBuilder)) lBuilder();
+			BuildScene(lLevel);
 			foreach (MonoBehaviour lBehaviour in LiveBehaviours())
 			{
 				Send(lBehaviour, "OnLevelWasLoaded", Application.loadedLevel, true);

@@ -101,13 +101,15 @@ namespace UnityEngine
 			return aField.IsPublic || aField.GetCustomAttribute<SerializeField>() != null;
 		}
 
+		/// <summary>Copies the serialized fields, and all the state of the engine's own components.</summary>
 		internal static void CopyFields(object aSource, object aTarget, Dictionary<object, object> aMap, Type aStopAt)
 		{
 			for (Type lType = aSource.GetType(); lType != null && lType != aStopAt && lType != typeof(object); lType = lType.BaseType)
 			{
+				bool lIsEngineState = lType.Assembly == typeof(Object).Assembly && lType != typeof(Behaviour);
 				foreach (FieldInfo lField in lType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (IsSerialized(lField))
+					if (IsSerialized(lField) || (lIsEngineState && !lField.IsInitOnly))
 					{
 						lField.SetValue(aTarget, CloneValue(lField.GetValue(aSource), aMap, false));
 					}
