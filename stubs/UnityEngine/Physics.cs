@@ -35,6 +35,10 @@ namespace UnityEngine
 
 		public void Encapsulate(Bounds aBounds) { Encapsulate(aBounds.min); Encapsulate(aBounds.max); }
 		public bool Intersects(Bounds aOther) { return min.x <= aOther.max.x && max.x >= aOther.min.x && min.y <= aOther.max.y && max.y >= aOther.min.y && min.z <= aOther.max.z && max.z >= aOther.min.z; }
+		public static bool operator ==(Bounds aLeft, Bounds aRight) { return aLeft.m_Center == aRight.m_Center && aLeft.m_Extents == aRight.m_Extents; }
+		public static bool operator !=(Bounds aLeft, Bounds aRight) { return !(aLeft == aRight); }
+		public override bool Equals(object aOther) { return aOther is Bounds lOther && lOther == this; }
+		public override int GetHashCode() { return m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2); }
 		public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
 	}
 
