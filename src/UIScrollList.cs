@@ -1337,7 +1337,7 @@ public class UIScrollList : UIWidgetContainer {
             // The slot is displayed and the list is over the cap, so one renderer leaves the
             // window from its start or end to keep the window size. The center and IndexStart move
             // with the insertion.
-            if(m_QtyMaxDisplay <= Children.Count-1)
+            if(m_QtyMaxDisplay <= Children.Count)
             {
                 if(a_Index < m_IndexCenter)
                 {
