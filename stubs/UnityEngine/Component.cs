@@ -129,12 +129,12 @@ namespace UnityEngine
 		#region Invoke
 		public void Invoke(string aMethodName, float aTime)
 		{
-			StartCoroutine(Engine.InvokeLater(this, aMethodName, aTime, -1f));
+			Engine.StartCoroutine(this, Engine.InvokeLater(this, aMethodName, aTime, -1f), "Invoke:" + aMethodName);
 		}
 
 		public void InvokeRepeating(string aMethodName, float aTime, float aRepeatRate)
 		{
-			StartCoroutine(Engine.InvokeLater(this, aMethodName, aTime, aRepeatRate));
+			Engine.StartCoroutine(this, Engine.InvokeLater(this, aMethodName, aTime, aRepeatRate), "Invoke:" + aMethodName);
 		}
 
 		public void CancelInvoke() { Engine.StopCoroutine(this, "Invoke:"); }
