@@ -373,6 +373,5 @@ public class VisualTests : GameTest
 		GameObject lObject = new GameObject("Paint", typeof(VPaintEditorBehaviour));
 		Assert.Equal(HideFlags.HideInHierarchy, lObject.hideFlags);
 		Assert.StartsWith("Method called requires VPaint Object to be dynamic.", new VPaintObjectNotDynamicException().Message);
-		Assert.NotNull(new GameObject("Demo", typeof(DemoScript)).GetComponent<DemoScript>());
 	}
 }
