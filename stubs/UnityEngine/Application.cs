@@ -149,5 +149,11 @@ namespace UnityEngine
 		public static int height { get; set; } = 768;
 		public static float dpi { get; set; } = 96f;
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+
+		internal static void Reset()
+		{
+			width = 1024;
+			height = 768;
+		}
 	}
 }

@@ -117,6 +117,8 @@ namespace UnityEngine
 			Input.Reset();
 			Resources.Reset();
 			Application.Reset();
+			Screen.Reset();
+			GUI.BeginFrame();
 		}
 		#endregion
 
