@@ -18,7 +18,6 @@ namespace UnityEngine
 		private float m_EndTime;
 
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 
 		public void AddClip(AnimationClip aClip, string aName) { m_Clips[aName] = aClip; }

@@ -34,8 +34,6 @@ namespace UnityEngine
 		public bool GetBool(string aName) { object lValue; return m_Parameters.TryGetValue(aName, out lValue) && lValue is bool lBool && lBool; }
 		public void SetFloat(string aName, float aValue) { m_Parameters[aName] = aValue; }
 		public float GetFloat(string aName) { object lValue; return m_Parameters.TryGetValue(aName, out lValue) && lValue is float lFloat ? lFloat : 0f; }
-		public void SetInteger(string aName, int aValue) { m_Parameters[aName] = aValue; }
-		public int GetInteger(string aName) { object lValue; return m_Parameters.TryGetValue(aName, out lValue) && lValue is int lInt ? lInt : 0; }
 
 		private void Schedule(string aTrigger)
 		{
@@ -82,10 +80,6 @@ namespace UnityEngine
 			return new AnimationCurve(new Keyframe(aTimeStart, aValueStart, 0f, lTangent), new Keyframe(aTimeEnd, aValueEnd, lTangent, 0f));
 		}
 
-		public static AnimationCurve EaseInOut(float aTimeStart, float aValueStart, float aTimeEnd, float aValueEnd)
-		{
-			return new AnimationCurve(new Keyframe(aTimeStart, aValueStart), new Keyframe(aTimeEnd, aValueEnd));
-		}
 
 		/// <summary>Cubic Hermite between the keys around aTime; before the first key and after the last the end values hold.</summary>
 		public float Evaluate(float aTime)

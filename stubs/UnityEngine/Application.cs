@@ -12,14 +12,10 @@ namespace UnityEngine
 
 		public static string loadedLevelName { get; private set; } = "";
 		public static int loadedLevel { get; private set; }
-		public static bool isLoadingLevel { get { return Engine.s_PendingLevel != null; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static bool isWebPlayer { get; set; }
 		public static string absoluteURL { get; set; } = "";
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static int targetFrameRate { get; set; } = -1;
 
 		public static event Action<string, string, LogType> logMessageReceived;
 
@@ -63,7 +59,6 @@ namespace UnityEngine
 		{
 			loadedLevelName = aName;
 			loadedLevel++;
-			Time.s_LevelLoadTime = Time.time;
 			if (s_PendingOperation != null) s_PendingOperation.isDone = true;
 			s_PendingOperation = null;
 		}
@@ -147,7 +142,6 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 1024;
 		public static int height { get; set; } = 768;
-		public static float dpi { get; set; } = 96f;
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 
 		internal static void Reset()

@@ -9,10 +9,6 @@ namespace UnityEngine
 		public DepthTextureMode depthTextureMode { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public float depth { get; set; }
-		public float fieldOfView { get; set; } = 60f;
-		public float orthographicSize { get; set; } = 5f;
-		public bool orthographic { get; set; }
-		public Color backgroundColor { get; set; }
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
 		public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } set { } }
@@ -37,8 +33,6 @@ namespace UnityEngine
 	{
 		public float x, y, width, height;
 		public Rect(float aX, float aY, float aWidth, float aHeight) { x = aX; y = aY; width = aWidth; height = aHeight; }
-		public float xMin { get { return x; } }
-		public float yMin { get { return y; } }
 		public float xMax { get { return x + width; } }
 		public float yMax { get { return y + height; } }
 		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }

@@ -104,8 +104,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
-
 		#region Coroutines
 		public Coroutine StartCoroutine(IEnumerator aRoutine)
 		{
@@ -129,19 +127,8 @@ namespace UnityEngine
 		#region Invoke
 		public void Invoke(string aMethodName, float aTime)
 		{
-			Engine.StartCoroutine(this, Engine.InvokeLater(this, aMethodName, aTime, -1f), "Invoke:" + aMethodName);
+			StartCoroutine(Engine.InvokeLater(this, aMethodName, aTime));
 		}
-
-		public void InvokeRepeating(string aMethodName, float aTime, float aRepeatRate)
-		{
-			Engine.StartCoroutine(this, Engine.InvokeLater(this, aMethodName, aTime, aRepeatRate), "Invoke:" + aMethodName);
-		}
-
-		public void CancelInvoke() { Engine.StopCoroutine(this, "Invoke:"); }
-		public void CancelInvoke(string aMethodName) { Engine.StopCoroutine(this, "Invoke:" + aMethodName); }
-		public bool IsInvoking(string aMethodName) { return Engine.IsRunning(this, "Invoke:" + aMethodName); }
 		#endregion
-
-		public static void print(object aMessage) { Debug.Log(aMessage); }
 	}
 }

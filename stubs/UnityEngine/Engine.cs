@@ -278,13 +278,8 @@ namespace UnityEngine
 		{
 			foreach (Coroutine lCoroutine in s_Coroutines.ToArray())
 			{
-				if (lCoroutine.m_Owner == aOwner && lCoroutine.m_Name != null && (lCoroutine.m_Name == aName || (aName.EndsWith(":") && lCoroutine.m_Name.StartsWith(aName)))) Finish(lCoroutine);
+				if (lCoroutine.m_Owner == aOwner && lCoroutine.m_Name == aName) Finish(lCoroutine);
 			}
-		}
-
-		internal static bool IsRunning(MonoBehaviour aOwner, string aName)
-		{
-			return s_Coroutines.Exists(c => c.m_Owner == aOwner && c.m_Name == aName);
 		}
 
 		internal static void StopCoroutine(MonoBehaviour aOwner, IEnumerator aRoutine)
@@ -316,15 +311,10 @@ namespace UnityEngine
 			}
 		}
 
-		internal static IEnumerator InvokeLater(MonoBehaviour aTarget, string aMethodName, float aDelay, float aRepeatRate)
+		internal static IEnumerator InvokeLater(MonoBehaviour aTarget, string aMethodName, float aDelay)
 		{
 			yield return new WaitForSeconds(aDelay);
-			do
-			{
-				Invoke(aTarget, aMethodName, null);
-				if (aRepeatRate >= 0f) yield return new WaitForSeconds(aRepeatRate);
-			}
-			while (aRepeatRate >= 0f);
+			Invoke(aTarget, aMethodName, null);
 		}
 		#endregion
 
@@ -398,6 +388,5 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

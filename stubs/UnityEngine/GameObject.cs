@@ -214,17 +214,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindGameObjectWithTag(string aTag) { return FindWithTag(aTag); }
 
-		public static GameObject[] FindGameObjectsWithTag(string aTag)
-		{
-			List<GameObject> lList = new List<GameObject>();
-			foreach (GameObject lGo in Engine.AllObjects())
-			{
-				if (lGo.tag == aTag && lGo.activeInHierarchy) lList.Add(lGo);
-			}
-			return lList.ToArray();
-		}
 		#endregion
 
 		#region Cloning and destruction

@@ -9,7 +9,6 @@ namespace UnityEngine
 		public Color[] colors { get; set; } = new Color[0];
 		public int[] triangles { get; set; } = new int[0];
 		public Bounds bounds { get; set; }
-		public int vertexCount { get { return vertices.Length; } }
 
 		public void Clear()
 		{
@@ -32,7 +31,6 @@ namespace UnityEngine
 			bounds = lBounds;
 		}
 
-		public void RecalculateNormals() { normals = new Vector3[vertices.Length]; }
 	}
 
 	public class MeshFilter : Component
@@ -44,15 +42,12 @@ namespace UnityEngine
 	public class TrailRenderer : Renderer
 	{
 		public float time { get; set; } = 5f;
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; }
 	}
 
 	public static class Gizmos
 	{
 		public static Color color { get; set; } = Color.white;
 		public static void DrawSphere(Vector3 aCenter, float aRadius) { }
-		public static void DrawWireSphere(Vector3 aCenter, float aRadius) { }
 		public static void DrawLine(Vector3 aFrom, Vector3 aTo) { }
 	}
 }

@@ -34,7 +34,6 @@ namespace UnityEngine
 		}
 
 		public void Encapsulate(Bounds aBounds) { Encapsulate(aBounds.min); Encapsulate(aBounds.max); }
-		public bool Intersects(Bounds aOther) { return min.x <= aOther.max.x && max.x >= aOther.min.x && min.y <= aOther.max.y && max.y >= aOther.min.y && min.z <= aOther.max.z && max.z >= aOther.min.z; }
 		public static bool operator ==(Bounds aLeft, Bounds aRight) { return aLeft.m_Center == aRight.m_Center && aLeft.m_Extents == aRight.m_Extents; }
 		public static bool operator !=(Bounds aLeft, Bounds aRight) { return !(aLeft == aRight); }
 		public override bool Equals(object aOther) { return aOther is Bounds lOther && lOther == this; }
@@ -103,7 +102,6 @@ namespace UnityEngine
 		public bool useGravity { get; set; } = true;
 		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
@@ -121,8 +119,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void MovePosition(Vector3 aPosition) { transform.position = aPosition; }
-		public void MoveRotation(Quaternion aRotation) { transform.rotation = aRotation; }
 		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
 
 		/// <summary>Moves the body by its velocity over one frame, with gravity and drag.</summary>
@@ -147,7 +143,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = -5;
 		public const int AllLayers = -1;
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
@@ -167,6 +162,5 @@ namespace UnityEngine
 			return lHits.ToArray();
 		}
 
-		public static void IgnoreLayerCollision(int aLayer1, int aLayer2, bool aIgnore = true) { }
 	}
 }

@@ -125,11 +125,6 @@ namespace UnityEngine
 			return new Quaternion(a.x * lA + b.x * lB, a.y * lA + b.y * lB, a.z * lA + b.z * lB, a.w * lA + b.w * lB);
 		}
 
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float lAngle = Angle(from, to);
-			return lAngle == 0f ? to : Slerp(from, to, Mathf.Min(1f, maxDegreesDelta / lAngle));
-		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{

@@ -18,18 +18,14 @@ namespace UnityEngine
 		public Material() : this(Shader.Find("Diffuse")) { }
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		private T Get<T>(string aName, T aDefault) { object lValue; return m_Properties.TryGetValue(aName, out lValue) && lValue is T lTyped ? lTyped : aDefault; }
-		public bool HasProperty(string aName) { return m_Properties.ContainsKey(aName); }
 		public Color GetColor(string aName) { return Get(aName, Color.white); }
 		public void SetColor(string aName, Color aColor) { m_Properties[aName] = aColor; }
 		public float GetFloat(string aName) { return Get(aName, 0f); }
 		public void SetFloat(string aName, float aValue) { m_Properties[aName] = aValue; }
 		public Texture GetTexture(string aName) { return Get<Texture>(aName, null); }
 		public void SetTexture(string aName, Texture aTexture) { m_Properties[aName] = aTexture; }
-		public Vector4 GetVector(string aName) { return Get(aName, Vector4.zero); }
-		public void SetVector(string aName, Vector4 aValue) { m_Properties[aName] = aValue; }
 	}
 
 	public class Renderer : Component
@@ -38,7 +34,6 @@ namespace UnityEngine
 		private bool m_Instanced;
 
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public bool castShadows { get; set; }
 		public bool receiveShadows { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }

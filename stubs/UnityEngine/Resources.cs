@@ -48,7 +48,6 @@ namespace UnityEngine
 			return lAsset != null && aType.IsInstanceOfType(lAsset) ? lAsset : null;
 		}
 
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 
 		private static string LastSegment(string aPath)
 		{

@@ -11,11 +11,8 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static int frameCount { get; private set; }
-		internal static float s_LevelLoadTime;
 
 		internal static void Advance(float aDelta)
 		{
@@ -30,7 +27,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			timeScale = 1f;
-			deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = s_LevelLoadTime = 0f;
+			deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
 			frameCount = 0;
 		}
 	}
@@ -43,8 +40,6 @@ namespace UnityEngine
 		private static readonly List<KeyValuePair<object, bool>> s_Pending = new List<KeyValuePair<object, bool>>();
 
 		public static Vector3 mousePosition { get; set; }
-		public static int touchCount { get { return 0; } }
-		public static bool anyKeyDown { get { return s_Down.Count > 0; } }
 
 		/// <summary>Stand-in entry: presses a mouse button or a key in the next frame.</summary>
 		public static void Press(object aButtonOrKey) { s_Pending.Add(new KeyValuePair<object, bool>(aButtonOrKey, true)); }
@@ -80,10 +75,7 @@ namespace UnityEngine
 
 		public static bool GetMouseButtonDown(int aButton) { return s_Down.Contains(aButton); }
 		public static bool GetMouseButtonUp(int aButton) { return s_Up.Contains(aButton); }
-		public static bool GetMouseButton(int aButton) { return s_Held.Contains(aButton); }
 		public static bool GetKeyDown(KeyCode aKey) { return s_Down.Contains(aKey); }
-		public static bool GetKeyUp(KeyCode aKey) { return s_Up.Contains(aKey); }
-		public static bool GetKey(KeyCode aKey) { return s_Held.Contains(aKey); }
 	}
 
 	public enum KeyCode

@@ -46,12 +46,7 @@ namespace UnityEngine
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int aIndex) { return m_Children[aIndex]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(m_Children).GetEnumerator(); }
-		public bool IsChildOf(Transform aParent) { for (Transform t = this; t != null; t = t.m_Parent) if (t == aParent) return true; return false; }
 
-		public void DetachChildren()
-		{
-			foreach (Transform lChild in m_Children.ToArray()) lChild.SetParent(null, true);
-		}
 
 		public Transform Find(string aPath)
 		{
@@ -69,7 +64,6 @@ namespace UnityEngine
 			return lCurrent;
 		}
 
-		public Transform FindChild(string aPath) { return Find(aPath); }
 
 		#region World space
 		public Vector3 lossyScale
@@ -97,7 +91,6 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 aPoint) { return position + rotation * Vector3.Scale(lossyScale, aPoint); }
 		public Vector3 TransformDirection(Vector3 aDirection) { return rotation * aDirection; }
-		public Vector3 InverseTransformDirection(Vector3 aDirection) { return Quaternion.Inverse(rotation) * aDirection; }
 
 		public Vector3 InverseTransformPoint(Vector3 aPoint)
 		{
