@@ -14,6 +14,7 @@ public static class Scenes
 	public static readonly RData APPLICATION_MANAGER = new RData("Prefabs", "ApplicationManager", typeof(GameObject));
 	public static readonly RData FX_MAPPER = new RData("FX", "FXEnumToRDataMapper", typeof(FXEnumToRDataMapper));
 	public static readonly RData SPIDER = new RData("Prefabs/Enemies", "SpiderEnemy", typeof(GameObject));
+	public static readonly RData SPIDER_SHIELD = new RData("Prefabs/Enemies", "SpiderEnemyShield", typeof(GameObject));
 	public static readonly RData SKULL_WARRIOR = new RData("Prefabs/Enemies", "SkullWarriorMelee", typeof(GameObject));
 	public static readonly string[] BOSS_LEVELS = { "TheBattleArena", "Makers_Crypt", "Great_Forge_Entrance", "TheInnerForge" };
 	public static readonly string[] BOSSES = { "BossSkullBasher", "BossScorpio", "BossSkullSlicer", "BossSkullGrinder" };
@@ -91,7 +92,7 @@ public static class Scenes
 	/// <summary>
 	/// A level scene: its StandaloneStarter, which lets the level run when the player starts in it, its
 	/// preloader (enemies, their pastilles and the loot orbs), the ground, the main camera, the hero's spawn point, one arena
-	/// with its spawner and the arena's gate; an Endless level also holds its EndlessModeHandler.
+	/// with its spawner and enemy groups (spiders, one of them shielding, then skull warriors) and the arena's gate; an Endless level also holds its EndlessModeHandler.
 	/// </summary>
 	public static void BuildLevel()
 	{
@@ -104,7 +105,7 @@ public static class Scenes
 		lTrigger.isTrigger = true;
 		lTrigger.size = new Vector3(20f, 4f, 20f);
 		ArenaScript lArena = lArenaObject.AddComponent<ArenaScript>();
-		lArena.m_EnemyGroups = new List<EnemyGroupData> { Group(SPIDER, 3), Group(SKULL_WARRIOR, 2) };
+		lArena.m_EnemyGroups = new List<EnemyGroupData> { Group(Wave(SPIDER, 2), Wave(SPIDER_SHIELD, 1)), Group(Wave(SKULL_WARRIOR, 2)) };
 		lArena.m_MaxEnemyCount = 3;
 		lArena.m_IsLastArena = true;
 		GameObject lSpawner = new GameObject("EnemySpawner", typeof(EnemySpawner));
@@ -187,7 +188,7 @@ public static class Scenes
 		lPreloader.m_FXEnumToRDataMapRef = FX_MAPPER;
 		lPreloader.m_ObjectToPool = new List<PreloadObject>
 		{
-			Preload(SPIDER, 3), Preload(SKULL_WARRIOR, 3), Preload(PASTILLE, 6), Preload(new RData("FX", "Orb_PickedUp", typeof(GameObject)), 4),
+			Preload(SPIDER, 3), Preload(SPIDER_SHIELD, 1), Preload(SKULL_WARRIOR, 3), Preload(PASTILLE, 6), Preload(new RData("FX", "Orb_PickedUp", typeof(GameObject)), 4),
 			Preload(Loot("BlueOrb"), 10), Preload(Loot("BlueOrbBig"), 4), Preload(Loot("GoldenOrb"), 4), Preload(Loot("GoldenOrbBig"), 2)
 		};
 
@@ -221,10 +222,15 @@ public static class Scenes
 		return lPreload;
 	}
 
-	private static EnemyGroupData Group(RData aEnemy, int aCount)
+	private static WaveData Wave(RData aEnemy, int aCount)
+	{
+		return new WaveData { m_EnemyRData = aEnemy, m_SpawnCount = aCount };
+	}
+
+	private static EnemyGroupData Group(params WaveData[] aWaves)
 	{
 		EnemyGroupData lGroup = new EnemyGroupData();
-		lGroup.m_EnemyRDataList = new List<WaveData> { new WaveData { m_EnemyRData = aEnemy, m_SpawnCount = aCount } };
+		lGroup.m_EnemyRDataList = new List<WaveData>(aWaves);
 		return lGroup;
 	}
 }

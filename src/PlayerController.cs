@@ -117,7 +117,7 @@ public class PlayerController : MonoBehaviour
 	#region Attack
 	/// <summary>
 	/// Tags the nearest enemy in reach and hits it. With movements on, the reach is the dash range and
-	/// the hero lunges to the target. A shielded target blocks the hit and ends the combo.
+	/// the hero lunges to the target. A shielded target takes the hit with no damage, and it ends the combo.
 	/// </summary>
 	private void Attack()
 	{
@@ -132,12 +132,13 @@ public class PlayerController : MonoBehaviour
 			Vector3 lToTarget = lTarget.transform.position - transform.position;
 			transform.position += lToTarget - lToTarget.normalized * Mathf.Min(1f, lToTarget.magnitude);
 		}
+		lTarget.ReceiveDamage(transform.position, lInfo.mIsShielded ? 0 : 1, 1f, FXManager.EHeroFX.NORMAL_HIT, m_HeroType);
+		lTarget.IsTargeted = false;
 		if (lInfo.mIsShielded)
 		{
 			EndCombo();
 			return;
 		}
-		lTarget.ReceiveDamage(transform.position, 1, 1f, FXManager.EHeroFX.NORMAL_HIT, m_HeroType);
 		mComboCount++;
 		mScore += m_ScorePerHit * mComboCount;
 		Messenger.Broadcast<int>(EventConstants.SCORE_CHANGED, mScore);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator and AnimationCurve: parameters are kept and readable back; a clip's events are data (a trigger, or activation when the trigger is empty, then a time and a function sent to the object); curves are evaluated for real.
+// Stand-in for UnityEngine.Animator and AnimationCurve: parameters are kept and readable back; a clip's events are data (a trigger, or activation when the trigger is empty, then a time and a function sent to the object), and a trigger leaves the clip that plays, dropping its pending events; curves are evaluated for real.
 using System;
 using System.Collections.Generic;
 
@@ -25,6 +25,7 @@ namespace UnityEngine
 		public void SetTrigger(string aName)
 		{
 			m_Parameters[aName] = true;
+			m_Pending.Clear();
 			Schedule(aName);
 		}
 

@@ -103,9 +103,10 @@ namespace UnityEngine
 		/// <summary>Destroys every object and clears the clock, input and pending work: a fresh player.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject lGo in s_Objects.ToArray())
+			// An OnDestroy that makes an object (a singleton asked for again) has it destroyed in the next pass.
+			for (GameObject[] lRoots = RootObjects(); lRoots.Length > 0; lRoots = RootObjects())
 			{
-				if (lGo.transform.parent == null) lGo.DestroyNow();
+				foreach (GameObject lGo in lRoots) lGo.DestroyNow();
 			}
 			s_Objects.Clear();
 			s_Coroutines.Clear();

@@ -31,11 +31,11 @@ public class BossTests : GameTest
 
 	/// <summary>
 	/// Plays the fight as a player would: stays by the nearest foe that can be hit (minions first)
-	/// and taps, until the boss battle is won or time runs out.
+	/// and taps, until aDone holds or time runs out.
 	/// </summary>
-	private void Fight(GameObject aBoss, float aMaxSeconds)
+	private void Fight(GameObject aBoss, float aMaxSeconds, System.Func<bool> aDone)
 	{
-		for (float lTime = 0f; lTime < aMaxSeconds && !m_Events.Contains(EventConstants.BOSS_BATTLE_WON); lTime += 0.2f)
+		for (float lTime = 0f; lTime < aMaxSeconds && !aDone(); lTime += 0.2f)
 		{
 			Transform lTarget = aBoss.transform;
 			float lNearest = float.MaxValue;
@@ -77,7 +77,7 @@ public class BossTests : GameTest
 		Assert.Equal(aBoss, EnemyManager.CurrentBoss);
 		Assert.Equal(new[] { EventConstants.BOSS_START, EventConstants.ARENA_BEGIN }, m_Events.FindAll(aEvent => aEvent == EventConstants.BOSS_START || aEvent == EventConstants.ARENA_BEGIN));
 
-		Fight(lBoss, 400f);
+		Fight(lBoss, 400f, () => m_Events.Contains(EventConstants.BOSS_BATTLE_WON));
 		Assert.Contains(EventConstants.BOSS_SHIELD_UP, m_Events);
 		Assert.Contains(EventConstants.BOSS_SHIELD_DOWN, m_Events);
 		Assert.Contains(EventConstants.BOSS_CHANGING_STAGE, m_Events);
@@ -102,6 +102,36 @@ public class BossTests : GameTest
 		UnityEngine.Object.Destroy(lBoss);
 		Frame();
 		Assert.Equal(GameEnums.Boss.None, EnemyManager.CurrentBoss);
+	}
+
+	[Theory]
+	[InlineData("BossSkullBasher", 2)]
+	[InlineData("BossSkullSlicer", 4)]
+	[InlineData("BossSkullGrinder", 5)]
+	public void BossStunnedDuringItsCastDoesNotEndTheCast(string aBossName, int aId)
+	{
+		StartBossLevel(GameEnums.ELEMENTS.RUINED_CITY, aId);
+		Listen();
+		GameObject lBoss = GameObject.Find(aBossName);
+		BaseAttackableObject lAttackable = lBoss.GetComponent<BaseAttackableObject>();
+		Engine.SendTriggerEnter(Hero.collider, GameObject.Find("BossBattleStarter"));
+		Fight(lBoss, 200f, () => State(lAttackable) == "Casting" && !lAttackable.IsShielded());
+		for (int i = 0; i < 150 && !lBoss.GetComponent<Animator>().GetTrigger("CastSpell"); i++)
+		{
+			Frame();
+		}
+		Assert.True(lBoss.GetComponent<Animator>().GetTrigger("CastSpell"));
+		int lShields = m_Events.FindAll(aEvent => aEvent == EventConstants.BOSS_SHIELD_UP).Count;
+		Hero.transform.position = lBoss.transform.position + lBoss.transform.forward * 3f;
+		Input.Press(0);
+		Frame();
+		Input.Release(0);
+		Assert.Equal("Stunned", State(lAttackable));
+		Run(1f);
+		Assert.Equal("Stunned", State(lAttackable));
+		Assert.False(lAttackable.IsShielded());
+		Assert.Equal(lShields, m_Events.FindAll(aEvent => aEvent == EventConstants.BOSS_SHIELD_UP).Count);
+		Assert.Equal(0, EnemyManager.EnemyCount());
 	}
 
 	[Fact]

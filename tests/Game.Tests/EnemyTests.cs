@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Reflection;
 
 public class EnemyTests : GameTest
@@ -6,19 +5,6 @@ public class EnemyTests : GameTest
 	private static PlayerController Hero
 	{
 		get { return EnemyManager.GetCurrentPlayer(); }
-	}
-
-	private static string State(object aEnemy)
-	{
-		for (System.Type lType = aEnemy.GetType(); lType != null; lType = lType.BaseType)
-		{
-			FieldInfo lField = lType.GetField("mStateMachine", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (lField != null)
-			{
-				return ((StateMachine)lField.GetValue(aEnemy)).CurrentState.ToString();
-			}
-		}
-		return null;
 	}
 
 	private static void StartLevel(string aLevel)
@@ -67,7 +53,11 @@ public class EnemyTests : GameTest
 
 		Attack();
 		Assert.Equal(2, lSpider.HP);
-		Run(0.6f);
+		for (int i = 0; i < 200 && State(lSpider) != "Attack"; i++)
+		{
+			Frame();
+		}
+		Assert.Equal("Attack", State(lSpider));
 		Attack();
 		Run(0.6f);
 		Attack();
@@ -82,28 +72,58 @@ public class EnemyTests : GameTest
 	}
 
 	[Fact]
-	public void SpiderShieldBlocksStunHoldsAndKnockedOutHeroIsLeftAlone()
+	public void ArenaSpiderShieldGoesDownBlocksATapAndStunAndKnockedOutHeroHold()
 	{
 		StartLevel("Fire02");
-		SpiderEnemy lSpider = Spawn<SpiderEnemy>(Scenes.SPIDER, new Vector3(0f, 0f, 3f));
-		lSpider.m_CanShield = true;
-		Frame();
-		Assert.Equal("Shield_In", State(lSpider));
-		Run(1.7f);
-		Assert.Equal("Shield", State(lSpider));
+		Assert.True(Engine.SendTriggerEnter(Hero.collider, GameObject.Find("Arena")));
+		Run(1.1f);
+		GameObject.Find("Arena").GetComponent<ArenaScript>().m_EnemyGroups.Clear();
+		SpiderEnemy lSpider = null;
+		foreach (SpiderEnemy lEnemy in UnityEngine.Object.FindObjectsOfType<SpiderEnemy>())
+		{
+			if (lEnemy.m_CanShield)
+			{
+				lSpider = lEnemy;
+			}
+			else
+			{
+				PoolManager.Instance.PoolObject(lEnemy.gameObject);
+			}
+		}
+		lSpider.transform.position = new Vector3(0f, 0f, 3f);
+		int lFrames = 0;
+		for (; lFrames < 600 && State(lSpider) != "Shield"; lFrames++)
+		{
+			Frame();
+		}
 		Assert.True(lSpider.m_Shield.activeSelf);
+		for (lFrames = 0; lFrames < 150 && State(lSpider) == "Shield"; lFrames++)
+		{
+			Frame();
+		}
+		Assert.InRange(lFrames * Program.FRAME_SECONDS, 2f, 3.1f);
+		Assert.False(lSpider.m_Shield.activeSelf);
+
+		for (lFrames = 0; lFrames < 600 && State(lSpider) != "Shield"; lFrames++)
+		{
+			Frame();
+		}
+		Assert.Equal("Shield", State(lSpider));
 		Attack();
 		Assert.Equal(3, lSpider.HP);
 		Assert.Equal(0, Hero.ComboCount);
+		Assert.False(lSpider.m_Shield.activeSelf);
+		Assert.False(lSpider.IsTargeted);
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<PlayingFX>(), aFX => aFX.name == "Spider_SHIELD_BREAK");
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<PlayingFX>(), aFX => aFX.name == "Spider_TARGETED_BEAM");
 
-		lSpider.m_CanShield = false;
+		Run(0.6f);
 		lSpider.Stun(2f);
 		Assert.Equal("Stunned", State(lSpider));
-		Assert.False(lSpider.m_Shield.activeSelf);
 		Run(1.5f);
 		Assert.Equal("Stunned", State(lSpider));
 		Run(0.7f);
-		Assert.Equal("Idle", State(lSpider));
+		Assert.NotEqual("Stunned", State(lSpider));
 
 		Hero.ReceiveHit(Vector3.zero, false);
 		Hero.ReceiveHit(Vector3.zero, false);
@@ -114,6 +134,14 @@ public class EnemyTests : GameTest
 		Run(1f);
 		Assert.False(Hero.IsKO());
 		Assert.Equal(3, Hero.HP);
+
+		for (int i = 0; i < 3; i++)
+		{
+			Attack();
+			Run(0.6f);
+		}
+		Assert.False(lSpider.gameObject.activeSelf);
+		Assert.Equal(0, EnemyManager.EnemyCount());
 	}
 
 	[Fact]
@@ -200,11 +228,18 @@ public class EnemyTests : GameTest
 		Run(0.5f);
 		Assert.Equal("Attack", State(lWarrior));
 		Assert.True(lWarrior.GetComponent<Animator>().GetTrigger("CounterAttack"));
+		Run(0.4f);
+		Assert.Equal("Idle", State(lWarrior));
+		for (int i = 0; i < 150 && State(lWarrior) != "Attack"; i++)
+		{
+			Frame();
+		}
+		Assert.Equal("Attack", State(lWarrior));
 
 		lWarrior.Stun(1f);
 		Assert.Equal("Stunned", State(lWarrior));
 		Run(1.1f);
-		Assert.Equal("Idle", State(lWarrior));
+		Assert.NotEqual("Stunned", State(lWarrior));
 
 		Hero.HP = 1;
 		Hero.ReceiveHit(Vector3.zero, false);

@@ -100,6 +100,22 @@ public abstract class GameTest : IDisposable
 		Frame();
 	}
 
+	/// <summary>
+	/// The state an enemy's or a boss's state machine is in.
+	/// </summary>
+	protected static string State(object aEnemy)
+	{
+		for (Type lType = aEnemy.GetType(); lType != null; lType = lType.BaseType)
+		{
+			FieldInfo lField = lType.GetField("mStateMachine", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (lField != null)
+			{
+				return typeof(StateMachine).GetField("m_CurrentState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lField.GetValue(aEnemy)).ToString();
+			}
+		}
+		return null;
+	}
+
 	protected static List<string> ShownScreens()
 	{
 		return ScreenManager.Instance.GetShownScreens().ConvertAll(aScreen => aScreen.name);

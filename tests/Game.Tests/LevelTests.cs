@@ -13,7 +13,7 @@ public class LevelTests : GameTest
 	/// </summary>
 	private static void RegisterEnemyPrefabs()
 	{
-		foreach (RData lEnemy in new[] { Scenes.SPIDER, Scenes.SKULL_WARRIOR })
+		foreach (RData lEnemy in new[] { Scenes.SPIDER, Scenes.SPIDER_SHIELD, Scenes.SKULL_WARRIOR })
 		{
 			GameObject lPrefab = Resources.NewPrefab(lEnemy.name, typeof(SphereCollider), typeof(BaseAttackableObject));
 			lPrefab.layer = LayerConstants.ENEMY;
