@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The camera of a scroll list: drags move it along the list's axis (scale gives the axis and the
-/// speed), it keeps its momentum once released, stays within the list's first and last entries, and
-/// springs to the entry in the centre when CenterOnChild is set.
+/// speed), it keeps its momentum once released, stays within the list's first and last entries unless
+/// the list ignores the constraint (a wheel), and springs to the entry in the centre when CenterOnChild
+/// is set.
 /// </summary>
 public class UIDraggableScrollCamera : MonoBehaviour
 {
@@ -77,11 +78,12 @@ public class UIDraggableScrollCamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Brings the camera back between the list's first and last entries, at once or with a spring.
+	/// Brings the camera back between the list's first and last entries, at once or with a spring; a
+	/// list that ignores the constraint (a wheel) is left where it is.
 	/// </summary>
 	public void ConstrainToBounds(bool aImmediate)
 	{
-		if (mScrollList == null || mScrollList.Children.Count == 0)
+		if (mScrollList == null || mScrollList.Children.Count == 0 || mScrollList.IgnoreConstraint)
 		{
 			return;
 		}

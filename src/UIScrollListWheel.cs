@@ -670,7 +670,7 @@ public class UIScrollListWheel : UIScrollList
 			++IndexCenter;
 		}
 		
-		if(hasObject || a_Index <= IndexStart)
+		if(a_Index <= IndexStart)
 		{
 			++IndexStart;
 		}

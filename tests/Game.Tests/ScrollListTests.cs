@@ -68,10 +68,23 @@ public class ScrollListTests : GameTest
 			{
 				Assert.True(lChild.m_Model.gameObject.activeSelf);
 				Assert.Equal(lChild.m_Position, lChild.m_Model.transform.localPosition);
+				Assert.Equal(lChild.m_DataModel.m_InfoModel, lChild.m_Model.DataModel);
 				lShown.Add(lChild.m_Model.DataModel);
 			}
 		}
 		return lShown;
+	}
+
+	/// <summary>
+	/// A press on the centred entry, a drag of aDelta and the release, then aSeconds of gliding.
+	/// </summary>
+	private static void DragAndGlide(UIScrollList aList, float aDelta, float aSeconds)
+	{
+		GameObject lCentre = aList.Children[aList.IndexCenter].m_Model.gameObject;
+		lCentre.SendMessage("OnPress", true);
+		lCentre.SendMessage("OnDrag", new Vector2(aDelta, 0f));
+		lCentre.SendMessage("OnPress", false);
+		Run(aSeconds);
 	}
 
 	private static void InitAndWait(UIScrollList aList, int aStart, int aWindow, List<DataModelScroll> aEntries)
@@ -204,8 +217,30 @@ public class ScrollListTests : GameTest
 		Assert.Contains("item 0", lShown);
 		Assert.Contains("item 5", lShown);
 
+		float lStart = lWheel.m_Cam.transform.localPosition.x;
+		DragAndGlide(lWheel, -1000f, 3f);
+		float lCamera = lWheel.m_Cam.transform.localPosition.x;
+		// the drag, then its momentum damped to 0.7 a frame: 1000 + 1000 / 0.3
+		Assert.Equal(lStart + 1000f / 0.3f + 1000f, lCamera, 1);
+		Assert.InRange(lCamera - lWheel.Children[lWheel.IndexCenter].m_Position.x, -100f, 100f);
+		Assert.Equal(5, Shown(lWheel).Count);
+
+		lWheel.ScrollTo(3, 8f, null);
+		Run(3f);
+		lWheel.InsertEntry(4, new DataModelScroll(ROW, "after"));
+		Assert.Equal(new object[] { "item 1", "item 2", "item 3", "after", "item 4" }, Shown(lWheel));
+		lWheel.InsertEntry(3, new DataModelScroll(ROW, "at"));
+		Assert.Equal(new object[] { "item 1", "item 2", "at", "item 3", "after" }, Shown(lWheel));
+		lWheel.InsertEntry(2, new DataModelScroll(ROW, "before"));
+		Assert.Equal(new object[] { "before", "item 2", "at", "item 3", "after" }, Shown(lWheel));
+		lWheel.AddEntry(new DataModelScroll(ROW, "added"));
+		lWheel.RemoveEntry(lWheel.IndexCenter);
+		Assert.Equal(5, Shown(lWheel).Count);
+
 		UIScrollListWheel lPlain = BuildList<UIScrollListWheel>(UIScrollList.Arrangement.Horizontal, false);
 		InitAndWait(lPlain, 0, 5, Entries(8));
 		Assert.Equal(new object[] { "item 0", "item 1", "item 2", "item 3", "item 4" }, Shown(lPlain));
+		DragAndGlide(lPlain, -3000f, 3f);
+		Assert.Equal(lPlain.Children[7].m_Position.x, lPlain.m_Cam.transform.localPosition.x, 1);
 	}
 }
