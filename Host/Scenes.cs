@@ -91,33 +91,47 @@ public static class Scenes
 
 	/// <summary>
 	/// A level scene: its StandaloneStarter, which lets the level run when the player starts in it, its
-	/// preloader (enemies, their pastilles and the loot orbs), the ground, the main camera, the hero's spawn point, one arena
-	/// with its spawner and enemy groups (spiders, one of them shielding, then skull warriors) and the arena's gate; an Endless level also holds its EndlessModeHandler.
+	/// preloader (enemies, their pastilles and the loot orbs), the ground, the main camera, the hero's spawn point, two arenas
+	/// with their spawners, enemy groups and gates (the first arena: spiders, one of them shielding; the last: skull
+	/// warriors) and the compass that shows the way out of the first; an Endless level also holds its EndlessModeHandler.
 	/// </summary>
 	public static void BuildLevel()
 	{
 		BuildLevelBase();
+		BuildArena("Arena", 20f, false, Group(Wave(SPIDER, 2), Wave(SPIDER_SHIELD, 1)));
+		BuildArena("LastArena", 60f, true, Group(Wave(SKULL_WARRIOR, 2)));
 
-		GameObject lArenaObject = new GameObject("Arena");
+		GameObject lCompass = new GameObject("NavCompass", typeof(NavCompass));
+		new GameObject("Compass_PartB").transform.SetParent(lCompass.transform, false);
+		new GameObject("Compass_Arrow", typeof(MeshRenderer)).transform.SetParent(lCompass.transform, false);
+		if (Application.loadedLevelName.EndsWith("Endless"))
+		{
+			new GameObject("EndlessModeHandler", typeof(EndlessModeHandler));
+		}
+	}
+
+	/// <summary>
+	/// An arena at aZ along the level: its trigger, its spawner and its groups, and its gate (named
+	/// after it) on the way out, open.
+	/// </summary>
+	private static void BuildArena(string aName, float aZ, bool aIsLastArena, params EnemyGroupData[] aGroups)
+	{
+		GameObject lArenaObject = new GameObject(aName);
 		lArenaObject.SetActive(false);
-		lArenaObject.transform.position = new Vector3(0f, 0f, 20f);
+		lArenaObject.transform.position = new Vector3(0f, 0f, aZ);
 		BoxCollider lTrigger = lArenaObject.AddComponent<BoxCollider>();
 		lTrigger.isTrigger = true;
 		lTrigger.size = new Vector3(20f, 4f, 20f);
 		ArenaScript lArena = lArenaObject.AddComponent<ArenaScript>();
-		lArena.m_EnemyGroups = new List<EnemyGroupData> { Group(Wave(SPIDER, 2), Wave(SPIDER_SHIELD, 1)), Group(Wave(SKULL_WARRIOR, 2)) };
+		lArena.m_EnemyGroups = new List<EnemyGroupData>(aGroups);
 		lArena.m_MaxEnemyCount = 3;
-		lArena.m_IsLastArena = true;
+		lArena.m_IsLastArena = aIsLastArena;
 		GameObject lSpawner = new GameObject("EnemySpawner", typeof(EnemySpawner));
 		lSpawner.transform.SetParent(lArenaObject.transform, false);
 		lSpawner.transform.localPosition = new Vector3(0f, 0f, 5f);
 		lArenaObject.SetActive(true);
 
-		new GameObject("ArenaGate", typeof(BoxCollider), typeof(ArenaGate)).transform.position = new Vector3(0f, -8f, 32f);
-		if (Application.loadedLevelName.EndsWith("Endless"))
-		{
-			new GameObject("EndlessModeHandler", typeof(EndlessModeHandler));
-		}
+		new GameObject(aName + "Gate", typeof(BoxCollider), typeof(ArenaGate)).transform.position = new Vector3(0f, -8f, aZ + 12f);
 	}
 
 	/// <summary>

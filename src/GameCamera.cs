@@ -52,11 +52,6 @@ public class GameCamera : MonoBehaviour
 		BlendTo(m_GameplayOffset, aDuration);
 	}
 
-	public bool IsCloseUp
-	{
-		get { return mOffsetTo == m_CloseUpOffset; }
-	}
-
 	private void BlendTo(Vector3 aOffset, float aDuration)
 	{
 		mOffsetFrom = mOffset;

@@ -86,6 +86,7 @@ public static class GameEnums
 
 	public enum FXIntensity
 	{
+		NONE,
 		NORMAL,
 		DASH_TRAIL,
 		SIGNATURE_ONE_READY,

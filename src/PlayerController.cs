@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The hero. It is the level's current player and looter, attacks the nearest enemy in reach on a
-/// tap, counts its combo and score, and is knocked out when a hit takes its last HP.
+/// tap, counts its combo and score, and is knocked out when a hit takes its last HP. It comes into play
+/// with its normal trails.
 /// </summary>
 public class PlayerController : MonoBehaviour
 {
@@ -46,16 +47,6 @@ public class PlayerController : MonoBehaviour
 		get { return mComboCount; }
 	}
 
-	public int BlueEnergy
-	{
-		get { return mBlueEnergy; }
-	}
-
-	public int GoldEnergy
-	{
-		get { return mGoldEnergy; }
-	}
-
 	public bool IsKO()
 	{
 		return mIsKO;
@@ -90,6 +81,7 @@ public class PlayerController : MonoBehaviour
 			Camera.main.GetComponent<GameCamera>().SetTarget(gameObject, false);
 		}
 		Messenger.AddListener(EventConstants.MAKE_PLAYER_INVINCIBLE, OnMakeInvincible);
+		GetComponent<ToaFXHandler>().TrailIntensity = GameEnums.FXIntensity.NORMAL;
 	}
 
 	private void OnDestroy()

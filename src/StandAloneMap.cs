@@ -138,6 +138,12 @@ public class ArenaScript : MonoBehaviour
             ScreenManager.Instance.ShowScreen(GameEnums.SCREEN.RESULT_SCREEN.ToRData());
             Messenger.Broadcast(EventConstants.ARENA_LEVEL_COMPLETE);
         }
+        else
+        {
+            NavCompass compass = FindObjectOfType<NavCompass>();
+            compass.SetPlayerRef(EnemyManager.GetCurrentPlayer().transform);
+            compass.ShowArenaExit();
+        }
     }
     private void UnlockNextLevel()
     {

@@ -20,11 +20,6 @@ namespace BelmeZa
 		private readonly Dictionary<Enum, Dictionary<TypeActionState, Action>> m_States = new Dictionary<Enum, Dictionary<TypeActionState, Action>>();
 		private Enum m_CurrentState;
 
-		public Enum CurrentState
-		{
-			get { return m_CurrentState; }
-		}
-
 		public void AddStates(params Enum[] aStates)
 		{
 			foreach (Enum lState in aStates)

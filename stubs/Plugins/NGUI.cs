@@ -1,4 +1,4 @@
-// Stand-in for NGUI: widgets (UIWidget, UILabel, UISprite, UIButton), containers (UIWidgetContainer, UIPanel, UIRoot, UIViewport), UIScrollBar, SpringPosition, EventDelegate and the NGUITools, NGUIMath and RealTime helpers the game calls; values are kept, nothing is drawn.
+// Stand-in for NGUI: widgets (UIWidget, UILabel, UISprite, UIButton), containers (UIWidgetContainer, UIPanel, UIRoot, UIViewport), UIScrollBar, SpringPosition, EventDelegate and the NGUITools, NGUIMath and RealTime helpers the game calls; values are kept (a label has a material of its own, as NGUI gives the font's), nothing is drawn.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -11,7 +11,7 @@ public class UIWidget : MonoBehaviour
 public class UILabel : UIWidget
 {
 	public string text = "";
-	public Material material;
+	public Material material = new Material();
 }
 
 public class UISprite : UIWidget

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : IDisposable
+	public class WWW
 	{
 		private static readonly HttpClient s_Client = new HttpClient();
 		private readonly Task m_Task;
@@ -17,7 +17,6 @@ namespace UnityEngine
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 		public bool isDone { get { return m_Task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 
 		public WWW(string aUrl) : this(aUrl, (WWWForm)null) { }
 
@@ -51,11 +50,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Stand-in entry: blocks until the request is done, for callers outside a coroutine.</summary>
-		public void Wait() { m_Task.Wait(); }
-
-		public void Dispose() { }
-
 		public static string EscapeURL(string aText) { return Uri.EscapeDataString(aText).Replace("%20", "+"); }
 		public static string UnEscapeURL(string aText) { return Uri.UnescapeDataString(aText.Replace("+", " ")); }
 	}
@@ -64,6 +58,5 @@ namespace UnityEngine
 	{
 		internal readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string aName, string aValue) { m_Fields.Add(new KeyValuePair<string, string>(aName, aValue)); }
-		public void AddField(string aName, int aValue) { AddField(aName, aValue.ToString()); }
 	}
 }

@@ -81,53 +81,28 @@ public class EffectTests : GameTest
 		Assert.Contains(m_Logs, aLine => aLine.StartsWith("Warning"));
 	}
 
-	private static GameObject RiggedHero(H aHero, string aRig, params string[] aBones)
-	{
-		GameObject lHero = new GameObject(aHero.ToString());
-		lHero.SetActive(false);
-		foreach (string lBone in aBones)
-		{
-			Transform lParent = lHero.transform;
-			foreach (string lName in (aRig + "/" + lBone).Split('/'))
-			{
-				Transform lChild = lParent.Find(lName);
-				if (lChild == null)
-				{
-					lChild = new GameObject(lName).transform;
-					lChild.SetParent(lParent, false);
-					lChild.localPosition = new Vector3(0f, 1f, 0f);
-				}
-				lParent = lChild;
-			}
-		}
-		lHero.AddComponent<ToaFXHandler>().m_HeroType = aHero;
-		lHero.SetActive(true);
-		return lHero;
-	}
-
 	[Fact]
-	public void HeroTrailsFollowTheRigAndChangeOnlyWithTheIntensity()
+	public void HeroComesIntoPlayWithNormalTrailsOnItsRigAndTheyChangeOnlyWithTheIntensity()
 	{
 		StartLevel(H.KOPAKA_ICE_SPECIAL, "Ice02");
 		string k = "Kopaka";
-		GameObject lHero = RiggedHero(H.KOPAKA_ICE_SPECIAL, k, k + ":jnts/" + k + ":jnt_root/" + k + ":jnt_cog/" + k + ":jnt_spine_01/" + k + ":jnt_torso/" + k + ":jnt_head", k + ":jnts/" + k + ":jnt_Weapon_R", k + ":jnts/" + k + ":jnt_Weapon_L");
-		ToaFXHandler lHandler = lHero.GetComponent<ToaFXHandler>();
+		ToaFXHandler lHandler = EnemyManager.GetCurrentPlayer().GetComponent<ToaFXHandler>();
+		GameObject lHero = lHandler.gameObject;
 		Assert.Equal(k + ":jnt_head", lHandler.mHead.name);
 		Assert.Equal(k + ":jnt_Weapon_L", lHandler.mWeaponL.name);
-
-		lHandler.TrailIntensity = GameEnums.FXIntensity.SIGNATURE_ONE_READY;
+		Assert.Equal(GameEnums.FXIntensity.NORMAL, lHandler.TrailIntensity);
 		Transform lTrailR = lHandler.mWeaponR.Find("MeleeWeaponTrail");
 		Transform lMoveTrail = lHero.transform.Find("MeleeWeaponTrail");
-		Assert.NotNull(lTrailR);
 		Assert.NotNull(lHandler.mWeaponL.Find("MeleeWeaponTrail"));
-		Assert.NotNull(lMoveTrail);
 		Assert.Same(lHandler.mHead, lMoveTrail.Find("Tip").GetComponent<SmoothFollow>().Target);
 		Assert.Same(lHandler.mSpine, lMoveTrail.Find("Base").GetComponent<SmoothFollow>().Target);
 		Assert.Equal(180f, lTrailR.localEulerAngles.y, 3);
-		Assert.False(lTrailR.gameObject.activeSelf);
 		Run(0.7f);
 		Assert.True(lTrailR.gameObject.activeSelf);
 
+		lHandler.TrailIntensity = GameEnums.FXIntensity.SIGNATURE_ONE_READY;
+		lTrailR = lHandler.mWeaponR.Find("MeleeWeaponTrail");
+		Assert.False(lTrailR.gameObject.activeSelf);
 		lHandler.TrailIntensity = GameEnums.FXIntensity.SIGNATURE_ONE_READY;
 		Assert.Same(lTrailR, lHandler.mWeaponR.Find("MeleeWeaponTrail"));
 		lHandler.TrailIntensity = GameEnums.FXIntensity.DASH_TRAIL;
@@ -136,7 +111,7 @@ public class EffectTests : GameTest
 		Assert.NotNull(lHero.transform.Find("MeleeWeaponTrail"));
 
 		string e = "Ekimu_Rig:Ekimu_Rig:";
-		GameObject lEkimu = RiggedHero(H.EKIMU_BLACKSMITH, "Ekimu", e + "jnts/" + e + "jnt_root/" + e + "jnt_cog/" + e + "jnt_spine_01/" + e + "jnt_torso/" + e + "jnt_head", e + "jnts/" + e + "jnt_root/" + e + "jnt_Weapon_R");
+		GameObject lEkimu = (GameObject)UnityEngine.Object.Instantiate(H.EKIMU_BLACKSMITH.ToRData().target);
 		ToaFXHandler lEkimuHandler = lEkimu.GetComponent<ToaFXHandler>();
 		Assert.Equal(e + "jnt_head", lEkimuHandler.mHead.name);
 		Assert.Null(lEkimuHandler.mWeaponL);

@@ -256,15 +256,26 @@ public class EnemyTests : GameTest
 	}
 
 	[Fact]
-	public void ProtectorShootsThenStunsTheEnemiesAndLeaves()
+	public void HudProtectorOnceUnlockedShootsThenStunsTheEnemiesAndLeaves()
 	{
-		StartLevel("Fire02");
+		FieldInfo lUses = typeof(AnalycticManager).GetField("mNbProtectorActivated", BindingFlags.Instance | BindingFlags.NonPublic);
+		StartInHeroSelector(GameEnums.HEROES.TAHU_FIRE);
+		LegoScreenManager.Instance.PlayLevel(GameEnums.ELEMENTS.FIRE, 1);
+		Run(0.2f);
+		Press("OnProtectorClicked");
+		Assert.False(Hero.m_Protector.activeSelf);
+		Assert.Equal(0, lUses.GetValue(AnalycticManager.Instance));
+
+		PlayerProfileManager.Instance.UnlockLevel(GameEnums.ELEMENTS.FIRE, 1);
+		LegoScreenManager.Instance.PlayLevel(GameEnums.ELEMENTS.FIRE, 2);
+		Run(0.2f);
 		SpiderEnemy lNear = Spawn<SpiderEnemy>(Scenes.SPIDER, new Vector3(10f, 0f, 10f));
 		SpiderEnemy lFar = Spawn<SpiderEnemy>(Scenes.SPIDER, new Vector3(150f, 0f, 0f));
 		ProtectorController lProtector = Hero.m_Protector.GetComponent<ProtectorController>();
-		lProtector.PerformAOEAttack(new Vector3(0f, 0f, 5f));
+		Press("OnProtectorClicked");
 		Assert.True(lProtector.gameObject.activeSelf);
-		Assert.Equal(new Vector3(0f, 0f, 5f), lProtector.transform.position);
+		Assert.Equal(Hero.transform.position, lProtector.transform.position);
+		Assert.Equal(1, lUses.GetValue(AnalycticManager.Instance));
 		Run(0.6f);
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<PlayingFX>(), aFX => aFX.name == "Spider_PROTECTOR_FX");
 		Assert.Equal("Knockback", State(lNear));

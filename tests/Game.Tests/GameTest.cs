@@ -101,6 +101,16 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
+	/// Presses a button of the shown screens, as the Host's call command does.
+	/// </summary>
+	protected static void Press(params string[] aMethodAndArguments)
+	{
+		List<string> lWords = new List<string> { "call" };
+		lWords.AddRange(aMethodAndArguments);
+		Program.Execute(lWords.ToArray());
+	}
+
+	/// <summary>
 	/// The state an enemy's or a boss's state machine is in.
 	/// </summary>
 	protected static string State(object aEnemy)

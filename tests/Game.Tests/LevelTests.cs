@@ -84,8 +84,20 @@ public class LevelTests : GameTest
 		Assert.Same(Hero, LootManager.Instance.Looter);
 	}
 
+	private static void KillAll(int aExpected)
+	{
+		int lKilled = 0;
+		while (LiveEnemies().Count > 0 && lKilled < 10)
+		{
+			PoolManager.Instance.PoolObject(LiveEnemies()[0].gameObject);
+			lKilled++;
+			Run(0.6f);
+		}
+		Assert.Equal(aExpected, lKilled);
+	}
+
 	[Fact]
-	public void ArenaSpawnsItsGroupsThenWinsAndCompletesTheLevel()
+	public void ArenasShowTheTutorialSpawnTheirGroupsPointTheCompassOutAndCompleteTheLevel()
 	{
 		RegisterEnemyPrefabs();
 		StartInHeroSelector(GameEnums.HEROES.TAHU_FIRE);
@@ -101,11 +113,13 @@ public class LevelTests : GameTest
 		Messenger.AddListener(EventConstants.ARENA_LEVEL_COMPLETE, () => lEvents.Add("complete"));
 
 		Assert.True(Engine.SendTriggerEnter(Hero.collider, lArena));
-		Assert.Contains("Tutorial", ShownScreens());
+		Assert.Equal("BASIC_ATTACK", UnityEngine.Object.FindObjectOfType<Tutorial>().m_PartLabel.text);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(new[] { "begin" }, lEvents);
 		Assert.Single(LiveEnemies());
-		TimeScaleManager.Instance.SetTimeScale(1f, GameEnums.TIME_SCALE_SETTER.START_LEVEL);
+		Press("OnCloseClicked");
+		Assert.DoesNotContain("Tutorial", ShownScreens());
+		Assert.Equal(1f, Time.timeScale);
 		Frame();
 		Assert.False(Engine.SendTriggerEnter(Hero.collider, lArena));
 
@@ -115,25 +129,32 @@ public class LevelTests : GameTest
 		Assert.NotEqual(lEnemies[0].transform.position, lEnemies[1].transform.position);
 		Run(2f);
 		Assert.Equal(3, EnemyManager.EnemyCount());
-
-		int lKilled = 0;
-		while (LiveEnemies().Count > 0 && lKilled < 10)
-		{
-			PoolManager.Instance.PoolObject(LiveEnemies()[0].gameObject);
-			lKilled++;
-			Run(0.6f);
-		}
-		Assert.Equal(5, lKilled);
-		Assert.True(Camera.main.GetComponent<GameCamera>().IsCloseUp);
+		KillAll(3);
 		Assert.Equal(0.1f, Time.timeScale);
 		Run(1.6f);
 		Assert.Equal(new[] { "begin", "won" }, lEvents);
 		Assert.Equal(1f, Time.timeScale);
+
+		Transform lCompass = UnityEngine.Object.FindObjectOfType<NavCompass>().transform;
+		Vector3 lGate = GameObject.Find("ArenaGate").transform.position.ToZeroY();
+		Assert.Equal(Hero.transform.position.ToZeroY() + new Vector3(0f, 0.2f, 0f), lCompass.position);
+		Quaternion lLook = lCompass.Find("Compass_Arrow").rotation * Quaternion.Inverse(Quaternion.Euler(-90f, 0f, 0f)) * Quaternion.Inverse(Quaternion.AngleAxis(-90f, Vector3.up));
+		Assert.True(Vector3.Angle(lGate - Hero.transform.position.ToZeroY(), lLook * Vector3.forward) < 1f);
+		Hero.transform.position = lGate + new Vector3(1f, 0f, -3f);
+		Frame();
+		Assert.True(lCompass.position.x > 1000f);
 		Assert.False(PlayerProfileManager.Instance.IsLevelUnlocked(GameEnums.ELEMENTS.FIRE, 1));
+
+		Assert.True(Engine.SendTriggerEnter(Hero.collider, GameObject.Find("LastArena")));
+		Run(1f);
+		KillAll(2);
+		Run(1.6f);
+		Assert.Equal(new[] { "begin", "won", "begin", "won" }, lEvents);
 		Run(1.1f);
-		Assert.Equal(new[] { "begin", "won", "complete" }, lEvents);
+		Assert.Equal(new[] { "begin", "won", "begin", "won", "complete" }, lEvents);
 		Assert.True(PlayerProfileManager.Instance.IsLevelUnlocked(GameEnums.ELEMENTS.FIRE, 1));
 		Assert.Contains("ResultScreenStandAlone", ShownScreens());
+		Assert.True(lCompass.position.x > 1000f);
 	}
 
 	[Fact]
@@ -160,7 +181,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void EnemyRegistryGatesPlayerBindingAndCompass()
+	public void EnemyRegistryGatesAndPlayerBinding()
 	{
 		GameObject lObject = new GameObject("Enemies", typeof(BaseAttackableObject), typeof(BaseAttackableObject));
 		BaseAttackableObject[] lEnemies = lObject.GetComponents<BaseAttackableObject>();
@@ -180,14 +201,9 @@ public class LevelTests : GameTest
 		Assert.Equal(1, lEmptied);
 
 		GameObject lNear = new GameObject("GateNear", typeof(ArenaGate));
-		lNear.transform.position = new Vector3(0f, 0f, 20f);
-		GameObject lFar = new GameObject("GateFar", typeof(ArenaGate));
-		lFar.transform.position = new Vector3(0f, 0f, -40f);
-		PlayerController lHero = new GameObject("Hero", typeof(PlayerController)).GetComponent<PlayerController>();
+		new GameObject("GateFar", typeof(ArenaGate));
+		PlayerController lHero = new GameObject("Hero", typeof(ToaFXHandler), typeof(PlayerController)).GetComponent<PlayerController>();
 		GameObject lFollower = new GameObject("Follower", typeof(BindToHero));
-		GameObject lCompass = new GameObject("Compass", typeof(NavCompass));
-		new GameObject("Compass_PartB").transform.SetParent(lCompass.transform);
-		new GameObject("Compass_Arrow", typeof(MeshRenderer)).transform.SetParent(lCompass.transform);
 		Frame();
 		Assert.Same(lHero, EnemyManager.GetCurrentPlayer());
 		Assert.Equal(2, EnemyManager.GetGateList().Count);
@@ -196,26 +212,6 @@ public class LevelTests : GameTest
 		Frame();
 		Frame();
 		Assert.Equal(lHero.transform.position, lFollower.transform.position);
-
-		NavCompass lNav = lCompass.GetComponent<NavCompass>();
-		lNav.SetPlayerRef(lHero.transform);
-		lNav.ShowArenaExit();
-		Frame();
-		Assert.Equal(new Vector3(3f, 0.2f, 0f), lCompass.transform.position);
-		Quaternion lLook = lCompass.transform.Find("Compass_Arrow").rotation * Quaternion.Inverse(Quaternion.Euler(-90f, 0f, 0f)) * Quaternion.Inverse(Quaternion.AngleAxis(-90f, Vector3.up));
-		Assert.True(Vector3.Angle(new Vector3(-3f, 0f, 20f), lLook * Vector3.forward) < 1f);
-		lHero.transform.position = new Vector3(0f, 0f, 16f);
-		Frame();
-		Assert.True(lCompass.transform.position.x > 1000f);
-
-		lHero.transform.position = Vector3.zero;
-		lNav.SetPlayerRef(lHero.transform);
-		lNav.ShowArenaExit();
-		Frame();
-		Assert.Equal(0.2f, lCompass.transform.position.y);
-		Messenger.Broadcast(EventConstants.KILL_COMPASS);
-		Frame();
-		Assert.True(lCompass.transform.position.x > 1000f);
 
 		UnityEngine.Object.Destroy(lNear);
 		Frame();

@@ -7,6 +7,11 @@ public class LootTests : GameTest
 		get { return EnemyManager.GetCurrentPlayer(); }
 	}
 
+	private static int Energy(string aField)
+	{
+		return (int)typeof(PlayerController).GetField(aField, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Hero);
+	}
+
 	private static List<LootableObject> ActiveOrbs()
 	{
 		return new List<LootableObject>(UnityEngine.Object.FindObjectsOfType<LootableObject>());
@@ -64,8 +69,8 @@ public class LootTests : GameTest
 		LootManager.Instance.OnTargetPickedUp(LootManager.ELootable.BLUE_ORB_BIG);
 		LootManager.Instance.OnTargetPickedUp(LootManager.ELootable.GOLDEN_ORB);
 		LootManager.Instance.OnTargetPickedUp(LootManager.ELootable.GOLDEN_ORB_BIG);
-		Assert.Equal(6, Hero.BlueEnergy);
-		Assert.Equal(6, Hero.GoldEnergy);
+		Assert.Equal(6, Energy("mBlueEnergy"));
+		Assert.Equal(6, Energy("mGoldEnergy"));
 	}
 
 	[Fact]
@@ -83,7 +88,7 @@ public class LootTests : GameTest
 		Assert.InRange(lNear.transform.position.y, 1.1f, 1.7f);
 		Hero.transform.position = lNear.transform.position.ToZeroY() + new Vector3(2f, 0f, 0f);
 		Run(1f);
-		Assert.Equal(5, Hero.BlueEnergy);
+		Assert.Equal(5, Energy("mBlueEnergy"));
 		Assert.False(lNear.activeSelf);
 		Assert.Same(PoolManager.Instance.transform, lNear.transform.parent);
 		Assert.True(lFar.activeSelf);
@@ -91,7 +96,7 @@ public class LootTests : GameTest
 
 		Run(4f);
 		Assert.False(lFar.activeSelf);
-		Assert.Equal(0, Hero.GoldEnergy);
+		Assert.Equal(0, Energy("mGoldEnergy"));
 		lFar = LootManager.Instance.GetFromPool(new RData("Loot", "GoldenOrb", typeof(GameObject)));
 		Assert.False(lFar.rigidbody.isKinematic);
 	}

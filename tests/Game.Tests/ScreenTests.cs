@@ -6,16 +6,6 @@ using H = GameEnums.HEROES;
 
 public class ScreenTests : GameTest
 {
-	/// <summary>
-	/// Presses a button of the shown screens, as the Host's call command does.
-	/// </summary>
-	private static void Press(params string[] aMethodAndArguments)
-	{
-		List<string> lWords = new List<string> { "call" };
-		lWords.AddRange(aMethodAndArguments);
-		Program.Execute(lWords.ToArray());
-	}
-
 	private static T Shown<T>() where T : Component
 	{
 		foreach (GameObject lScreen in ScreenManager.Instance.GetShownScreens())
@@ -167,8 +157,9 @@ public class ScreenTests : GameTest
 		StartInHeroSelector(H.TAHU_FIRE);
 		LegoScreenManager.Instance.PlayLevel(E.FIRE, 2);
 		Run(0.2f);
-		TimeScaleManager.Instance.SetTimeScale(0f, GameEnums.TIME_SCALE_SETTER.PAUSE_MENU);
-		ScreenManager.Instance.ShowScreen(GameEnums.SCREEN.PAUSE.ToRData());
+		Press("OnPauseClicked");
+		Assert.Contains("PauseMenu", ShownScreens());
+		Assert.Equal(0f, Time.timeScale);
 		Frame();
 	}
 

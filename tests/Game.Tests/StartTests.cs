@@ -12,6 +12,7 @@ public class StartTests : GameTest
 		Assert.Empty(GameObject.Find("ApplicationManager").GetComponent<ApplicationManager>().m_SceneToLoad);
 		Assert.Equal(2f, lSplash.m_Delay);
 		Assert.True(lSplash.m_LegoLogo.activeSelf);
+		Assert.False(lSplash.m_AllalorLogo.activeSelf);
 
 		Run(2.1f);
 		Assert.False(lSplash.m_LegoLogo.activeSelf);

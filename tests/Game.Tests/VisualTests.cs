@@ -102,7 +102,6 @@ public class VisualTests : GameTest
 	public void FpsCounterShowsTheMeanRateInItsColour()
 	{
 		GameObject lObject = new GameObject("Fps", typeof(UILabel));
-		lObject.GetComponent<UILabel>().material = new Material();
 		HUDFPS lFps = Add<HUDFPS>(lObject, a => a.updateInterval = 0.5f);
 		Run(0.6f, 1f / 50f);
 		Assert.Equal("50.00 FPS", lObject.GetComponent<UILabel>().text);
