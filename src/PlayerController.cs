@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The hero. It is the level's current player and looter, attacks the nearest enemy in reach on a
-/// tap, counts its combo and score, and is knocked out when a hit takes its last HP. It comes into play
-/// with its normal trails.
+/// tap while time runs (not under the pause menu or a tutorial), counts its combo and score, and is
+/// knocked out when a hit takes its last HP. It comes into play with its normal trails.
 /// </summary>
 public class PlayerController : MonoBehaviour
 {
@@ -99,7 +99,7 @@ public class PlayerController : MonoBehaviour
 		{
 			transform.position = Vector3.MoveTowards(transform.position, mForcedTarget, m_MoveSpeed * Time.deltaTime);
 		}
-		else if (mControlsEnabled && !mIsKO && Input.GetMouseButtonDown(0))
+		else if (mControlsEnabled && !mIsKO && Time.timeScale > 0f && Input.GetMouseButtonDown(0))
 		{
 			Attack();
 		}

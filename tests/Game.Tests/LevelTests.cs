@@ -117,6 +117,8 @@ public class LevelTests : GameTest
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(new[] { "begin" }, lEvents);
 		Assert.Single(LiveEnemies());
+		Tap();
+		Assert.Equal(0, Hero.ComboCount);
 		Press("OnCloseClicked");
 		Assert.DoesNotContain("Tutorial", ShownScreens());
 		Assert.Equal(1f, Time.timeScale);
