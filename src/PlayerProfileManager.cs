@@ -717,6 +717,7 @@ public class PlayerProfileManager : MonoSingleton<PlayerProfileManager>
         }
 
         lLoader.Load(aReader);
+        SetCurrentHeroRData();
         // Rolls a new daily endless element when the stored day key differs from today.
         CheckAndSetDailyEndless();
 
@@ -930,6 +931,7 @@ public class PlayerProfileManager : MonoSingleton<PlayerProfileManager>
         m_SoundVolume       = 1.0f;
 
         m_CurrentHero = GameEnums.HEROES.TAHU_FIRE;
+        SetCurrentHeroRData();
         m_FireProgression = 0;
         m_WaterProgression = 0;
         m_IceProgression = 0;
@@ -1410,7 +1412,15 @@ public class PlayerProfileManager : MonoSingleton<PlayerProfileManager>
 	public void SetCurrentHero(GameEnums.HEROES aHero)
     {
         m_CurrentHero = aHero;
-		
+        SetCurrentHeroRData();
+        SaveAll();
+    }
+
+	/// <summary>
+	/// Sets the hero's and the protector's descriptors from m_CurrentHero.
+	/// </summary>
+	private void SetCurrentHeroRData()
+	{
 		string lHeroName;
 		string lProtectorName = "Protector_";
 		
@@ -1472,12 +1482,10 @@ public class PlayerProfileManager : MonoSingleton<PlayerProfileManager>
 				break;
 		}
 		
-		// These descriptors are assigned only here, not when a profile loads.
+		// Set on the hero's choice, and when a profile loads or is reset.
 		mCurrentHeroRData = new RData("Prefabs/Toas", lHeroName, typeof(GameObject));
 		mCurrentProtectorRData = new RData("Prefabs", lProtectorName, typeof(GameObject));
-
-        SaveAll();
-    }
+	}
 	
 	public GameEnums.HEROES GetCurrentHero()
     {

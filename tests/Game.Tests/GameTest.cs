@@ -39,13 +39,15 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
-	/// Starts the program anew with the files now in persistentDataPath, as a new run would.
+	/// Starts the program anew in aScene with the files now in persistentDataPath, as a new run would.
 	/// </summary>
-	protected void Restart()
+	protected void Restart(string aScene = Scenes.BOOT)
 	{
 		Engine.Reset();
+		ApplicationManager.FoooFoooDone = false;
 		Prepare();
-		Boot();
+		Scenes.Start(aScene);
+		Frame();
 	}
 
 	protected static void Run(float aSeconds)

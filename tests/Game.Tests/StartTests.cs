@@ -90,6 +90,15 @@ public class StartTests : GameTest
 		Assert.Equal("Fire01", Application.loadedLevelName);
 		Assert.Equal(lLoadsBefore + 1, Application.loadedLevel);
 		Assert.Single(Array.FindAll(Engine.RootObjects(), aObject => aObject.GetComponent<ApplicationManager>() != null));
+		PlayerController lHero = UnityEngine.Object.FindObjectOfType<PlayerController>();
+		Assert.Equal("Tahu", lHero.name);
+		Assert.Same(GameObject.Find("SpawnPoint"), lHero.m_SpawnPoint);
+		Assert.Equal("Protector_Fire", lHero.m_Protector.name);
+
+		PlayerProfileManager.Instance.SetCurrentHero(GameEnums.HEROES.KOPAKA_ICE);
+		Restart("Ice03");
+		Run(1f);
+		Assert.Equal("Kopaka", UnityEngine.Object.FindObjectOfType<PlayerController>().name);
 	}
 
 	[Fact]
