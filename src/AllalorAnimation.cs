@@ -55,8 +55,9 @@ public class AllalorAnimation : MonoBehaviour
 			{
 				m_LocalAnim.Play(a_NameAnimation);
 				m_CallbackEndAnim = a_CallbackEnd;	
-				// A coroutine started by name can be stopped by name; a second play starts a
-				// second watcher.
+				// A coroutine started by name can be stopped by name; a second play replaces the
+				// watcher of the first.
+				StopCoroutine("CheckEndAnimation");
 				StartCoroutine("CheckEndAnimation");
 			}
 		}
@@ -73,6 +74,7 @@ public class AllalorAnimation : MonoBehaviour
 			m_LocalAnim.Play();
 		}
 		m_CallbackEndAnim = a_CallbackEnd;
+		StopCoroutine("CheckEndAnimation");
 		StartCoroutine("CheckEndAnimation");
 	}
 
@@ -97,7 +99,7 @@ public class AllalorAnimation : MonoBehaviour
 	/// <returns>The end animation.</returns>
 	private IEnumerator CheckEndAnimation()
 	{
-		while(m_LocalAnim.isPlaying)
+		while(m_LocalAnim != null && m_LocalAnim.isPlaying)
 			yield return 0;
 
 		// The null argument means that the local animation has ended; no sub-animation is removed.

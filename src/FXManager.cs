@@ -125,8 +125,7 @@ public class FXManager : MonoSingleton<FXManager>
     }
 
     /// <summary>
-    /// aIsMandatory is not used. A new PlayingFX is added on each play, so a reused pooled object
-    /// collects several components.
+    /// aIsMandatory is not used. A reused pooled object keeps its one PlayingFX.
     /// </summary>
     public PlayingFX PlayFXByRData(RData aRData, Vector3 aPos, Vector3 aOrientation, float aDuration, bool aIsMandatory)
     {
@@ -134,7 +133,11 @@ public class FXManager : MonoSingleton<FXManager>
 
         if (fx != null)
         {
-            PlayingFX playingFx = fx.AddComponent<PlayingFX>();
+            PlayingFX playingFx = fx.GetComponent<PlayingFX>();
+            if (playingFx == null)
+            {
+                playingFx = fx.AddComponent<PlayingFX>();
+            }
             playingFx.Play(aPos, aOrientation, aDuration);
 
             return playingFx;

@@ -61,6 +61,7 @@ public class MeleeWeaponTrail : MonoBehaviour , IPoolObject
 	float _lifeTime = 1.0f;
 	[SerializeField]
 	float _maxVertexDistance = 0.1f;
+	float _maxVertexDistanceSqr;
 	[SerializeField]
 	float _maxJointAngle = 30;
 	[SerializeField]
@@ -129,8 +130,12 @@ public class MeleeWeaponTrail : MonoBehaviour , IPoolObject
 		
 		// Scaled by lifetime, then squared, because IsFarEnough compares it against a squared
 		// length. For example 0.1 with a lifetime of 1 becomes 0.01.
-		_maxVertexDistance *= _lifeTime;
-		_maxVertexDistance *= _maxVertexDistance;
+		_maxVertexDistanceSqr = _maxVertexDistance * _lifeTime;
+		_maxVertexDistanceSqr *= _maxVertexDistanceSqr;
+
+		// The triangles are filled on a resize, so the buffers are built by one from two samples fewer.
+		_nbAvailablePoints = INITIAL_NB_AVAILABLE_POINTS - 2;
+		ResizeWorkVectors ();
 		
 		// Zero here switches off the Catmull-Rom block in Update, whatever value was serialized.
 		subdivisions = 0;
@@ -141,6 +146,7 @@ public class MeleeWeaponTrail : MonoBehaviour , IPoolObject
 	/// </summary>
 	public void ClearAndReset() {
 		Destroy (_o);
+		Destroy (_trailMesh);
 		_o = null;
 		Start ();
 	}
@@ -190,7 +196,7 @@ public class MeleeWeaponTrail : MonoBehaviour , IPoolObject
 		Vector3 v1 = a.tipPosition - b.tipPosition;
 		Vector3 v2 = a.basePosition - b.basePosition;
 
-		return ((v1 + v2) * 0.5f).sqrMagnitude > _maxVertexDistance;
+		return ((v1 + v2) * 0.5f).sqrMagnitude > _maxVertexDistanceSqr;
 		
 	}
 
@@ -252,6 +258,7 @@ public class MeleeWeaponTrail : MonoBehaviour , IPoolObject
 		// every sample aged out.
 		if (!_emit && _points.Count == 0 && _autoDestruct) {
 			Destroy (_o);
+			Destroy (_trailMesh);
 			Destroy (gameObject);
 			return;
 		}
@@ -578,10 +585,10 @@ public class MeleeWeaponTrail : MonoBehaviour , IPoolObject
 		
 		bool dummy = false;
 		
-		// Buffers grow by two samples per call. Returns true when resized so the mesh is cleared
-		// before arrays of the new size are assigned.
-		if (modifiablePoints.Count > _nbAvailablePoints) {
-			dummy = ResizeWorkVectors ();
+		// Buffers grow by two samples per call until every sample fits. Returns true when resized so
+		// the mesh is cleared before arrays of the new size are assigned.
+		while (modifiablePoints.Count > _nbAvailablePoints && ResizeWorkVectors ()) {
+			dummy = true;
 		}
 			
 		

@@ -65,8 +65,9 @@ public class ToaFXHandler : MonoBehaviour
 
 	private void UpdateTrailVisual(GameEnums.FXIntensity aIntensity)
 	{
-		// Existing trails always go back to the pool first. A hero never carries more than one
-		// move trail and one trail per weapon.
+		// Existing trails always go back to the pool first, and their pending enables are dropped. A
+		// hero never carries more than one move trail and one trail per weapon.
+		StopCoroutine("WantAndEnableTrail");
 		if (mMoveTrail != null)
 		{
 			PoolManager.Instance.PoolObject(mMoveTrail);
@@ -122,9 +123,8 @@ public class ToaFXHandler : MonoBehaviour
 				mWeaponTrailL.transform.parent = mWeaponL;
 				mWeaponTrailL.transform.localPosition = Vector3.zero;
 				mWeaponTrailL.transform.localRotation = Quaternion.Euler(0, 0, 0);
+				StartCoroutine("WantAndEnableTrail", mWeaponTrailL.GetComponent<MeleeWeaponTrail>());
 			}
-			
-			StartCoroutine("WantAndEnableTrail", mWeaponTrailL.GetComponent<MeleeWeaponTrail>());
 		}
 		
 		if (mWeaponR != null)
@@ -136,9 +136,8 @@ public class ToaFXHandler : MonoBehaviour
 				mWeaponTrailR.transform.parent = mWeaponR;
 				mWeaponTrailR.transform.localPosition = Vector3.zero;
 				mWeaponTrailR.transform.localRotation = Quaternion.Euler(0, 180, 0);
+				StartCoroutine("WantAndEnableTrail", mWeaponTrailR.GetComponent<MeleeWeaponTrail>());
 			}
-			
-			StartCoroutine("WantAndEnableTrail", mWeaponTrailR.GetComponent<MeleeWeaponTrail>());
 		}
 	}
 	

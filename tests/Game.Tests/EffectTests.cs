@@ -109,6 +109,8 @@ public class EffectTests : GameTest
 		Assert.Null(lHandler.mWeaponR.Find("MeleeWeaponTrail"));
 		Assert.Same(PoolManager.Instance.transform, lTrailR.parent);
 		Assert.NotNull(lHero.transform.Find("MeleeWeaponTrail"));
+		Run(0.7f);
+		Assert.False(lTrailR.gameObject.activeSelf);
 
 		string e = "Ekimu_Rig:Ekimu_Rig:";
 		GameObject lEkimu = (GameObject)UnityEngine.Object.Instantiate(H.EKIMU_BLACKSMITH.ToRData().target);
@@ -117,6 +119,9 @@ public class EffectTests : GameTest
 		Assert.Null(lEkimuHandler.mWeaponL);
 		lEkimuHandler.TrailIntensity = GameEnums.FXIntensity.SIGANTURE_TWO_READY;
 		Assert.NotNull(lEkimuHandler.mWeaponR.Find("MeleeWeaponTrail"));
+		PoolManager.Instance.RemovePrefabFromPool("MeleeWeaponTrail", true);
+		lHandler.TrailIntensity = GameEnums.FXIntensity.NORMAL;
+		Assert.Null(lHandler.mWeaponR.Find("MeleeWeaponTrail"));
 	}
 
 	[Fact]
@@ -140,6 +145,7 @@ public class EffectTests : GameTest
 			Assert.Equal(lMesh.vertices.Length, lMesh.uv.Length);
 			Assert.Equal(lMesh.vertices.Length, lMesh.colors.Length);
 			Assert.Equal(Mathf.Max(lMesh.vertices.Length / 2 - 1, 0) * 6, lMesh.triangles.Length);
+			Assert.True(lMesh.triangles.Length == 0 || lMesh.triangles[1] == 1);
 		}
 		Assert.True(lMostVertices >= 8);
 		Vector3[] lVertices = lTrail._trailMesh.vertices;
@@ -151,6 +157,17 @@ public class EffectTests : GameTest
 		lTrail.OnPool();
 		Frame();
 		Assert.Null(GameObject.Find("Trail"));
+		GameObject lBanded = (GameObject)UnityEngine.Object.Instantiate(lTrailObject);
+		MeleeWeaponTrail lBandedTrail = lBanded.GetComponent<MeleeWeaponTrail>();
+		typeof(MeleeWeaponTrail).GetField("_colors", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(lBandedTrail, new Color[12]);
+		Frame();
+		lBandedTrail.Emit = true;
+		for (int i = 0; i < 3; i++)
+		{
+			lBanded.transform.position = new Vector3(i, 5f, 0f);
+			Frame();
+		}
+		Assert.True(lBandedTrail._trailMesh.vertices.Length >= 24);
 
 		GameObject lLowEnd = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("FX/MeleeWeaponTrail"));
 		lLowEnd.SetActive(false);

@@ -221,6 +221,14 @@ public class VisualTests : GameTest
 		Assert.Empty(lEnded);
 		Run(1.2f);
 		Assert.Equal(new[] { lMain }, lEnded);
+
+		lMain.PlayAnim("Show", aAnimation => lEnded.Add(aAnimation));
+		lMain.PlayAnim("Show", aAnimation => lEnded.Add(aAnimation));
+		Run(0.6f);
+		Assert.Equal(2, lEnded.Count);
+		AllalorAnimation lNoAnimation = new GameObject("NoAnimation", typeof(AllalorAnimation)).GetComponent<AllalorAnimation>();
+		lNoAnimation.PlayAnim(aAnimation => lEnded.Add(aAnimation));
+		Assert.Equal(lNoAnimation, lEnded[2]);
 	}
 
 	private static UISpriteAnimationAllalor SpriteAnimation(OptionAnimation.TypePlayAnimation aType, bool aLoop, List<string> aFired)
