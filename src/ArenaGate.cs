@@ -47,7 +47,7 @@ public class ArenaGate : MonoBehaviour {
 		float totalTweenTime = m_TweenTime;
 		while( tweenTimeDone < totalTweenTime )
 		{
-			transform.position = Vector3.Slerp( beginPos, endPos, tweenTimeDone / totalTweenTime );
+			transform.position = Vector3.Lerp( beginPos, endPos, tweenTimeDone / totalTweenTime );
 
 			tweenTimeDone += Time.deltaTime;
 			yield return null;

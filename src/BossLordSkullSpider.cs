@@ -279,8 +279,12 @@ public class BossLordSkullSpider : BaseAttackableObject
 		for(int i = 0; i < amountToSummon; ++i)
 		{
 			// Only entries with AmountLeft above zero are drawn from. If the combined amounts are
-			// smaller than amountToSummon, this list becomes empty and the indexing below fails.
+			// smaller than amountToSummon, this list becomes empty and the wave ends there.
 			List<EnemySpawnerUtil.WaveEntry> enemiesToSpawn = m_Enemies.FindAll(a => (a.AmountLeft > 0));
+			if (enemiesToSpawn.Count == 0)
+			{
+				break;
+			}
 			int index = Random.Range(0, enemiesToSpawn.Count);
 			enemiesToSpawn[index].AmountLeft -= 1;
 			m_Spawner.SpawnEnemy(enemiesToSpawn[index].EnemyRData);

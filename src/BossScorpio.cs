@@ -293,8 +293,11 @@ public class BossScorpio : BaseAttackableObject
 			// Entries whose AmountLeft ran out are dropped from the pick, so the wave never takes
 			// more of a type than its entry allows.
 			List<EnemySpawnerUtil.WaveEntry> enemiesToSpawn = m_Enemies.FindAll(a => a.AmountLeft > 0);
-			// If every entry is exhausted before amountToSummon is reached this list is empty and
-			// Range returns 0, so indexing it throws.
+			// If every entry is exhausted before amountToSummon is reached the wave ends there.
+			if (enemiesToSpawn.Count == 0)
+			{
+				break;
+			}
 			int index = UnityEngine.Random.Range(0, enemiesToSpawn.Count);
 			enemiesToSpawn[index].AmountLeft--;
 			m_Spawner.SpawnEnemy(enemiesToSpawn[index].EnemyRData);

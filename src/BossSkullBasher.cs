@@ -184,10 +184,14 @@ public class BossSkullBasher : SkullWarriorBase {
 		m_Enemies.ForEach(a => a.ResetAmountLeft());
 		// Draws m_MaxEnemyCount minions at random among entries with AmountLeft above zero, so the
 		// wave mix follows the per-entry amounts. If the amounts sum to less than m_MaxEnemyCount,
-		// the filtered list empties and indexing it fails. One spawn per frame spreads the cost.
+		// the wave ends when they run out. One spawn per frame spreads the cost.
 		for(int i = 0; i < m_MaxEnemyCount; ++i) {
 
 			List<EnemySpawnerUtil.WaveEntry> enemiesToSpawn = m_Enemies.FindAll(a => a.AmountLeft > 0);
+			if (enemiesToSpawn.Count == 0)
+			{
+				break;
+			}
 			// Random.Range with ints excludes the upper bound, so index is always a valid position
 			// in enemiesToSpawn when the list is not empty.
 			int index = Random.Range(0, enemiesToSpawn.Count);
@@ -198,9 +202,7 @@ public class BossSkullBasher : SkullWarriorBase {
  			yield return null;
 		}
 
-		// Uses m_RestTimeAfterAttack, which holds whichever close or far rest range the last
-		// attack chose, not m_RestTimeAfterSpell.
-		mRestTime = FunctionUtil.GetOneInRange(m_RestTimeAfterAttack);
+		mRestTime = FunctionUtil.GetOneInRange(m_RestTimeAfterSpell);
 		EnemyManager.GetCurrentPlayer().EnableControls();
 		mStateMachine.SetState(ENEMY_STATE.Idle);
 	}
@@ -312,10 +314,11 @@ public class BossSkullBasher : SkullWarriorBase {
 		float leapDuration = 0.2f;
 		// Stops mLeapAttackOffset short of the target so that Hit, which probes mLeapAttackOffset
 		// ahead, lands on the marked spot. The speed covers that distance in 0.2 seconds. For
-		// example, 10.8 units away gives 6 units of travel at 30 units per second.
+		// example, 10.8 units away gives 6 units of travel at 30 units per second. From closer
+		// than that, the boss steps back to the same spot.
 		float totalDistance = Vector3.Distance(aTarget, transform.position) - mLeapAttackOffset;
 
-		float speed = totalDistance/leapDuration;
+		float speed = Mathf.Abs(totalDistance)/leapDuration;
 
 		transform.LookAt(aTarget, Vector3.up);
 		yield return null;
@@ -323,9 +326,8 @@ public class BossSkullBasher : SkullWarriorBase {
 
 		SetTrigger("CastAttack");
 
-		// The loop compares with aTarget while moving toward pos, which is offset from it, so it
-		// is ended by Hit stopping the coroutine rather than by arriving.
-		while(transform.position != aTarget) {
+		// The loop ends on arriving at pos, or earlier when Hit stops the coroutine.
+		while(transform.position != pos) {
 			transform.position = Vector3.MoveTowards(transform.position, pos, speed * Time.deltaTime);
 			yield return null;
 		}
@@ -484,7 +486,7 @@ public class BossSkullBasher : SkullWarriorBase {
 	}
 
 	public override void Stun (float aDuration) {
-		if(mStateMachine.CompareState(ENEMY_STATE.Casting)) {
+		if(mStateMachine.CompareState(ENEMY_STATE.Casting) && !IsInvincible) {
 			mStateMachine.SetState(ENEMY_STATE.Stunned);
 		}
 	}

@@ -241,6 +241,10 @@ public class BossSkullGrinder : SkullWarriorBase
             {
                 return a.AmountLeft > 0;
             });
+            if (enemiesToSpawn.Count == 0)
+            {
+                break;
+            }
             int index = UnityEngine.Random.Range(0, enemiesToSpawn.Count);
             enemiesToSpawn[index].AmountLeft--;
             lSpawner.SpawnEnemy(enemiesToSpawn[index].EnemyRData);
@@ -449,16 +453,17 @@ public class BossSkullGrinder : SkullWarriorBase
     {
         var leapDuration = 0.46f;
         // The boss lands mLeapAttackOffset short of the target. For a target 20 away, it travels
-        // 12 in 0.46s, which is about 26 units per second.
+        // 12 in 0.46s, which is about 26 units per second. From closer than that, it steps back to
+        // the same spot.
         var totalDistance = Vector3.Distance(aTarget, transform.position) - mLeapAttackOffset;
-        var speed = totalDistance / leapDuration;
+        var speed = Mathf.Abs(totalDistance) / leapDuration;
         transform.LookAt(aTarget, Vector3.up);
         yield return null;
         // The landing point is taken from the facing set by the LookAt above, so it sits on the
         // line toward the target.
         Vector3 targetPos = aTarget + transform.forward * -mLeapAttackOffset;
         SetTrigger("CastLeap");
-        while (transform.position != aTarget)
+        while (transform.position != targetPos)
         {
             transform.position = Vector3.MoveTowards(transform.position, targetPos, speed * Time.deltaTime);
             yield return null;
@@ -637,8 +642,8 @@ public class BossSkullGrinder : SkullWarriorBase
 
     public override void Stun(float aDuration)
     {
-        // Stuns land only while casting. The duration is not used.
-        if (mStateMachine.CompareState(ENEMY_STATE.Casting)) {
+        // Stuns land only while casting unshielded. The duration is not used.
+        if (mStateMachine.CompareState(ENEMY_STATE.Casting) && !IsInvincible) {
             mStateMachine.SetState(SkullWarriorBase.ENEMY_STATE.Stunned);
         }
     }

@@ -182,9 +182,13 @@ public class BossSkullSlicer : SkullWarriorBase
 		while(lCurrentCount < m_MaxEnemyCount)
 		{
 			// The pick is uniform over entries that still have amount left, not over the remaining
-			// count. With entries at 3 and 1 left, each is chosen half the time. The amounts
-			// together must cover m_MaxEnemyCount.
+			// count. With entries at 3 and 1 left, each is chosen half the time. Once the amounts
+			// run out the wave ends there.
 			List<EnemySpawnerUtil.WaveEntry> lEnemiesToSpawn = m_Enemies.FindAll( a => a.AmountLeft > 0 );
+			if (lEnemiesToSpawn.Count == 0)
+			{
+				break;
+			}
 			int lIndex = Random.Range(0, lEnemiesToSpawn.Count);
 			lEnemiesToSpawn[lIndex].AmountLeft --;
 			
@@ -419,9 +423,9 @@ public class BossSkullSlicer : SkullWarriorBase
 	}
 	public override void Stun( float aDuration )
 	{
-		// aDuration is ignored. Stun only applies while casting, and the stun lasts until the
-		// state machine leaves Stunned.
-		if(mStateMachine.CompareState(ENEMY_STATE.Casting))
+		// aDuration is ignored. Stun only applies while casting unshielded, and the stun lasts
+		// until the state machine leaves Stunned.
+		if(mStateMachine.CompareState(ENEMY_STATE.Casting) && !IsInvincible)
 		{
 			mStateMachine.SetState(ENEMY_STATE.Stunned);
 		}

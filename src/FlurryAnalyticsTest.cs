@@ -65,7 +65,7 @@ public class FlurryAnalyticsTest : MonoBehaviour
                 {"end_key1", "end_val1"},
                 {"end_key2", "end_val2"}
             };
-			FlurryAnalytics.Instance().EndTimedEvent("TEST_EVENT_TIMED_WITH_PARAMS_" + Application.platform.ToString(), paramMap);
+			FlurryAnalytics.Instance().EndTimedEvent("TEST_EVENT_TIMED_" + Application.platform.ToString(), paramMap);
         }
 
 

@@ -36,7 +36,7 @@ public class LootManager : MonoSingleton<LootManager>
 	
 	/// <summary>
 	/// Each chosen drop entry spawns Amount objects from the pool at the same position. An entry
-	/// whose LootableObject is null makes GetFromPool return null.
+	/// whose LootableObject is null makes GetFromPool return null, and spawns nothing.
 	/// </summary>
 	public void ProduceLoot(ELootSet aLootSet, Vector3 aPos)
 	{
@@ -46,7 +46,10 @@ public class LootManager : MonoSingleton<LootManager>
 			for(int j=0; j < lLootDrop[i].Amount; j++)
 			{
 				GameObject lObject = GetFromPool(lLootDrop[i].LootableObject);	
-                lObject.GetComponent<LootableObject>().SpawnAt(aPos);
+				if (lObject != null)
+				{
+					lObject.GetComponent<LootableObject>().SpawnAt(aPos);
+				}
 			}
 		}
 	}

@@ -267,7 +267,13 @@ public class LootableObject : MonoBehaviour , IPoolObject
 
     public void OnUnpool()
     {
-        // The target is fetched on each unpool because the looter can change between uses.
+        // The target is fetched on each unpool because the looter can change between uses. With no
+        // looter there is no target, and the orb only hovers.
+        if (MonoSingleton<LootManager>.Instance.Looter == null)
+        {
+            mTarget = null;
+            return;
+        }
         mTarget = MonoSingleton<LootManager>.Instance.Looter.transform;
         mStaticTargetY = MonoSingleton<LootManager>.Instance.LooterTransform.position.y;
     }

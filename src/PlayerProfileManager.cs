@@ -892,12 +892,12 @@ public class PlayerProfileManager : MonoSingleton<PlayerProfileManager>
     }
 
     /// <summary>
-    /// The day key is the year, month and day digits joined without padding and parsed as an int.
+    /// The day key is the year, month and day digits, month and day padded to two, parsed as an int.
     /// It is only compared for equality with the stored key.
     /// </summary>
     private void CheckAndSetDailyEndless()
     {
-        string currentDate = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString();
+        string currentDate = DateTime.Now.ToString("yyyyMMdd");
         if (m_DateLastEndlessCustomization != Int32.Parse(currentDate))
         {
             SetTodayEndlessCustomization();
@@ -913,7 +913,7 @@ public class PlayerProfileManager : MonoSingleton<PlayerProfileManager>
     {
         if (AllZoneAreDone() && IsBossBeatenWithAllHeroes())
         {
-            string currentDate = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString();
+            string currentDate = DateTime.Now.ToString("yyyyMMdd");
             m_DateLastEndlessCustomization = Int32.Parse(currentDate);
             m_IsEndlessDailyDone = false;
             m_CurrentEndlessElement = UnityEngine.Random.Range(0, 6);
@@ -1557,7 +1557,7 @@ public class PlayerProfileManager : MonoSingleton<PlayerProfileManager>
 	
 	public void EquipPart(GameEnums.CUSTOMIZATION_PART aPart, GameEnums.ELEMENTS aElement)
 	{
-		m_CustomizationParts[(int)m_CurrentHero, (int)aPart] = (int)aElement;
+		m_CustomizationParts[(int)GetHeroElement(m_CurrentHero), (int)aPart] = (int)aElement;
         SaveAll();
 	}
 	

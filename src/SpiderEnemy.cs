@@ -364,7 +364,7 @@ public class SpiderEnemy : BaseAttackableObject
     private void OnEnterMoving()
     {
         mWalkSound = CustomAudioManager.Instance.PlaySFX("enemy_spider_step");
-        StartCoroutine("Move", true);
+        StartCoroutine("Move");
     }
 
     private void OnUpdateMoving()
@@ -429,7 +429,6 @@ public class SpiderEnemy : BaseAttackableObject
             }
             else
             {
-                CustomAudioManager.Instance.PlaySFX("enemy_shield_down");
                 mStateMachine.SetState(SpiderEnemy.ENEMY_STATES.Idle);
             }
         }
@@ -438,8 +437,7 @@ public class SpiderEnemy : BaseAttackableObject
     private void OnExitShield()
     {
         FXManager.Instance.PlaySpiderFX(FXManager.ESpiderFX.SHIELD_OUT, transform.position, transform.rotation.eulerAngles);
-        // This exit sound also plays on expiry, where OnUpdateShield has just played the same
-        // clip.
+        // This exit sound plays on every exit, expiry included.
         CustomAudioManager.Instance.PlaySFX("enemy_shield_down");
         m_Shield.SetActive(false);
     }
@@ -659,7 +657,7 @@ public class SpiderEnemy : BaseAttackableObject
         // fell out of the level
         if(transform.position.y < -6.0f)
         {
-            Destroy(gameObject);
+            CleanAndPool();
         }
     }
     

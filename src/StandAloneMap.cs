@@ -54,10 +54,10 @@ public class ArenaScript : MonoBehaviour
             StartCoroutine(SpawnEnemies());
 
             CustomAudioManager.Instance.PlaySFX("arena start");
-        }
 
-        // The trigger goes after the first collider that enters, so the arena starts at most once.
-        Destroy(gameObject.GetComponent<BoxCollider>());
+            // The trigger goes once the player enters, so the arena starts at most once.
+            Destroy(gameObject.GetComponent<BoxCollider>());
+        }
     }
     #endregion
 

@@ -100,10 +100,23 @@ class Starter : MonoBehaviour
 					XmlDocument doc = new XmlDocument();	
 					// No resolver, so no external DTD or entity is fetched while parsing.
 					doc.XmlResolver = null;
-					doc.LoadXml(urlRequest.text);		
-					string lang = doc.SelectSingleNode("config/language").InnerText;		
-					Debug.Log("Setting lang to:" + lang);		
-					LocalizationManager.Instance.SetLanguage(lang);		
+					// A text that is not XML, or has no config/language node, leaves the language as
+					// it was.
+					try
+					{
+						doc.LoadXml(urlRequest.text);		
+					}
+					catch (XmlException)
+					{
+						Debug.Log("XML parse failed for url:" + xmlUrl);
+					}
+					XmlNode langNode = doc.SelectSingleNode("config/language");
+					if (langNode != null)
+					{
+						string lang = langNode.InnerText;		
+						Debug.Log("Setting lang to:" + lang);		
+						LocalizationManager.Instance.SetLanguage(lang);		
+					}
 				}		
 				else		
 				{		

@@ -19,9 +19,9 @@ public class TelegraphAttack : MonoBehaviour, IPoolObject
 	{
 		get
 		{
-			// With no head assigned, this object's own transform is moved and read as the
-			// projectile.
-			return m_ProjectileHead ?? transform;
+			// With no head assigned, or a destroyed one, this object's own transform is moved and
+			// read as the projectile.
+			return m_ProjectileHead != null ? m_ProjectileHead : transform;
 		}
 	}	
 	

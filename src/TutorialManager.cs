@@ -43,8 +43,9 @@ public class TutorialManager : BelmeZa.MonoSingleton<TutorialManager> {
 		m_EnnemyKilled = 0;
 	}
 
-	void Destroy()
+	protected override void OnDestroy()
 	{
+		base.OnDestroy();
 		BelmeZa.Messenger.RemoveListener(EventConstants.ARENA_LEVEL_COMPLETE, OnArenaLevelComplete);
 		BelmeZa.Messenger.RemoveListener(EventConstants.TUTO_BASIC_ATTACK, OnTutoBasicAttack);
 		BelmeZa.Messenger.RemoveListener(EventConstants.TUTO_BASIC_MOVE, OnTutoBasicMove);

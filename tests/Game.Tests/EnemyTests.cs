@@ -172,6 +172,9 @@ public class EnemyTests : GameTest
 		PoolManager.Instance.AddPrefabToPool(lTelegraphData, null, 1);
 		TelegraphAttack lTelegraph = PoolManager.Instance.GetObjectForType("TelegraphAttack").GetComponent<TelegraphAttack>();
 		lTelegraph.m_FlyCurve = AnimationCurve.Linear(0f, 1f, 1f, 0.2f);
+		GameObject lHead = new GameObject("Head");
+		UnityEngine.Object.DestroyImmediate(lHead);
+		lTelegraph.m_ProjectileHead = lHead.transform;
 		lTelegraph.transform.position = new Vector3(0f, 2f, 20f);
 		lTelegraph.TargetPosition = Hero.transform.position + new Vector3(1f, 0f, 0f);
 		lTelegraph.ShouldFlyToTarget = true;

@@ -112,6 +112,8 @@ public class LevelTests : GameTest
 		Messenger.AddListener(EventConstants.ARENA_WON, () => lEvents.Add("won"));
 		Messenger.AddListener(EventConstants.ARENA_LEVEL_COMPLETE, () => lEvents.Add("complete"));
 
+		Engine.SendTriggerEnter(new GameObject("Prop", typeof(BoxCollider)).collider, lArena);
+		Frame();
 		Assert.True(Engine.SendTriggerEnter(Hero.collider, lArena));
 		Assert.Equal("BASIC_ATTACK", UnityEngine.Object.FindObjectOfType<Tutorial>().m_PartLabel.text);
 		Assert.Equal(0f, Time.timeScale);

@@ -45,6 +45,12 @@ public class LootTests : GameTest
 		Assert.Single(ActiveOrbs().FindAll(aOrb => aOrb.m_LootableType == LootManager.ELootable.GOLDEN_ORB));
 		LootManager.Instance.ProduceLoot(LootManager.ELootSet.SPIDER_HARD, Vector3.zero);
 		Assert.Equal(lOrbs.Count + 1, ActiveOrbs().Count);
+		LootManager.Instance.Looter = null;
+		LootManager.Instance.ProduceLoot(LootManager.ELootSet.BOSS_SPIDER, Vector3.zero);
+		Assert.True(ActiveOrbs().Count > lOrbs.Count + 1);
+		LootManager.Instance.m_BlueDropTable.ForEach(aEntry => aEntry.LootableObject = null);
+		LootManager.Instance.m_GoldDropTable.ForEach(aEntry => aEntry.LootableObject = null);
+		LootManager.Instance.ProduceLoot(LootManager.ELootSet.BOSS_SPIDER, Vector3.zero);
 	}
 
 	[Fact]

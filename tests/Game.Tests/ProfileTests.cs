@@ -220,6 +220,9 @@ public class ProfileTests : GameTest
 		Profile.EquipPart(P.RIGHT_THIGH, E.WATER);
 		Assert.Equal((int)E.WATER, Profile.GetEquippedPart(E.EARTH, P.RIGHT_THIGH));
 		Assert.Equal((int)E.EARTH, Profile.GetEquippedPart(E.EARTH, P.LEFT_THIGH));
+		Profile.SetCurrentHero(H.ONUA_EARTH_SPECIAL);
+		Profile.EquipPart(P.RIGHT_THIGH, E.ICE);
+		Assert.Equal((int)E.ICE, Profile.GetEquippedPart(E.EARTH, P.RIGHT_THIGH));
 
 		HashSet<string> lDropped = new HashSet<string>();
 		for (int i = 0; i < LOCKED_PARTS_IN_TABLE; i++)

@@ -125,7 +125,7 @@ public class ServiceTests : GameTest
 			Frame();
 		}
 		List<FlurryAnalytics.Event> lEvents = FlurryAnalytics.Instance().Events;
-		Assert.Equal(new[] { "TEST_EVENT_NO_PARAMS_LinuxPlayer", "TEST_EVENT_WITH_PARAMS_LinuxPlayer", "TEST_EVENT_TIMED_LinuxPlayer", "TEST_EVENT_TIMED_LinuxPlayer", "TEST_EVENT_TIMED_LinuxPlayer", "TEST_EVENT_TIMED_WITH_PARAMS_LinuxPlayer" }, lEvents.ConvertAll(aEvent => aEvent.Name));
+		Assert.Equal(new[] { "TEST_EVENT_NO_PARAMS_LinuxPlayer", "TEST_EVENT_WITH_PARAMS_LinuxPlayer", "TEST_EVENT_TIMED_LinuxPlayer", "TEST_EVENT_TIMED_LinuxPlayer", "TEST_EVENT_TIMED_LinuxPlayer", "TEST_EVENT_TIMED_LinuxPlayer" }, lEvents.ConvertAll(aEvent => aEvent.Name));
 		Assert.Equal(new[] { false, false, true, true, true, true }, lEvents.ConvertAll(aEvent => aEvent.Timed));
 		Assert.Equal(new[] { false, false, false, false, true, true }, lEvents.ConvertAll(aEvent => aEvent.Ended));
 		Assert.Equal("val1", lEvents[1].Parameters["key1"]);

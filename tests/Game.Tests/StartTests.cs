@@ -65,11 +65,19 @@ public class StartTests : GameTest
 	}
 
 	[Theory]
-	[InlineData("http://game.test/index.html")]
-	[InlineData("http://game.test/index.html?lang=fr&config")]
-	[InlineData("http://game.test/index.html?config=%2Fno%2Fsuch%2Fconfig.xml")]
-	public void WebPlayerWithoutAUsableConfigStillShowsTheFirstScreen(string aUrl)
+	[InlineData("http://game.test/index.html", null)]
+	[InlineData("http://game.test/index.html?lang=fr&config", null)]
+	[InlineData("http://game.test/index.html?config=%2Fno%2Fsuch%2Fconfig.xml", null)]
+	[InlineData("http://game.test/index.html?config=", "<html><body>Not found</html>")]
+	[InlineData("http://game.test/index.html?config=", "<config><lang>fr</lang></config>")]
+	public void WebPlayerWithoutAUsableConfigStillShowsTheFirstScreen(string aUrl, string aConfigText)
 	{
+		if (aConfigText != null)
+		{
+			string lConfig = Path.GetTempFileName();
+			File.WriteAllText(lConfig, aConfigText);
+			aUrl += Uri.EscapeDataString(lConfig);
+		}
 		Application.isWebPlayer = true;
 		Application.absoluteURL = aUrl;
 		Boot();
