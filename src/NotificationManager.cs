@@ -10,13 +10,17 @@ public class NotificationManager : ScreenManagerExtention<NotificationManager>
     public RData m_LabelNotification;
 
     private List<object> m_Queue = new List<object>();
+    /// <summary>
+    /// Set from the show until the screen is destroyed, since the list is filled only after the
+    /// screen finishes loading; a second call in the same frame queues its text.
+    /// </summary>
+    private bool m_LabelShown;
 
     public void ShowLabelNotification(string text)
     {
-        // The list is filled only after the screen finishes loading, so two calls in the same
-        // frame can both see an empty list and both show.
-        if (m_ScreensRData.Count == 0)
+        if (m_ScreensRData.Count == 0 && !m_LabelShown)
         {
+            m_LabelShown = true;
             this.ShowScreen(m_LabelNotification, text);
         }
         else
@@ -33,6 +37,7 @@ public class NotificationManager : ScreenManagerExtention<NotificationManager>
         {
             if (m_ScreensRData.Count == 0)
             {
+                m_LabelShown = m_Queue.Count > 0;
                 if (m_Queue.Count > 0)
                 {
                     this.ShowScreen(m_LabelNotification, m_Queue[0]);

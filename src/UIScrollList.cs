@@ -477,6 +477,7 @@ public class UIScrollList : UIWidgetContainer {
 
         if(m_ScrollBar != null)
         {
+            EventDelegate.Remove(m_ScrollBar.onChange, OnChangeValueScrollBar);
             m_ScrollBar.onDragFinished -= OnDragFinishedValueScrollBar;
         }
 
@@ -790,7 +791,7 @@ public class UIScrollList : UIWidgetContainer {
         // 20 entries with a cap of 5 give QtyToDisplay 5.
         m_QtyMaxDisplay = a_QtyToDisplay;
         QtyToDisplay = a_DatasModel.Count; 
-        m_IndexInit = Mathf.Min(a_IndexStart ,a_DatasModel.Count);
+        m_IndexInit = Mathf.Min(a_IndexStart ,Mathf.Max(a_DatasModel.Count - 1, 0));
         m_IndexCenter = 0;
         IndexStart = 0;
         // With a cap of 5 this is 2, so the window slides when the center gets within 2 entries of
@@ -1236,7 +1237,7 @@ public class UIScrollList : UIWidgetContainer {
                         m_IndexCenter--;
                     }
 
-                    if(IndexStart-1 > 0)
+                    if(IndexStart > 0)
                     {
                         IndexStart--;
                         var tmpModel = GetModelIndexFromPool(IndexStart);
@@ -1768,9 +1769,9 @@ public class UIScrollList : UIWidgetContainer {
             } 
             else   
             {
-                pos = m_Children[0].m_Position.y+ m_Children[0].m_Bounds.extents.y - m_CamTrans.localPosition.y ;
+                pos = m_Children[0].m_Position.y - m_CamTrans.localPosition.y ;
                 if(m_Alignment == Alignment.Border){
-                    pos -= m_SizeViewPort.y* 0.5f; 
+                    pos -= m_SizeViewPort.y* 0.5f - m_Children[0].m_Bounds.extents.y; 
                 }
                 pos = pos < 0f ? 0f : pos; 
                 constraint =  m_Alignment == Alignment.Center? m_SizeScrollList.y - m_Children[0].m_Bounds.extents.y - m_Children[Children.Count-1].m_Bounds.extents.y : m_SizeScrollList.y - m_SizeViewPort.y;

@@ -327,7 +327,7 @@ public class UIScrollListWheel : UIScrollList
 			// each side.
 			m_QtyMaxDisplay = (a_QtyToDisplay % 2 == 1 ? a_QtyToDisplay : a_QtyToDisplay + 1);
 			QtyToDisplay = a_DatasModel.Count;
-			m_IndexInit = 0;
+			m_IndexInit = Mathf.Min(a_IndexStart, Mathf.Max(a_DatasModel.Count - 1, 0));
 			m_IndexCenter = 0;           
 			m_IndexStart = 0; 
 			m_BufferIndex = m_QtyMaxDisplay / 2;  
@@ -508,7 +508,7 @@ public class UIScrollListWheel : UIScrollList
 		
 		if(ModCount(IndexEnd + 1) <= IndexStart)
 		{
-			ScrollableRenderer tmpModel = GetModelIndexFromPool(Children.Count);
+			ScrollableRenderer tmpModel = GetModelIndexFromPool(Children.Count - 1);
 			AddItemInternal(Children.Count - 1, tmpModel, false);
 			
 			if(ModCount(IndexEnd + 1)  < IndexStart)
@@ -721,7 +721,7 @@ public class UIScrollListWheel : UIScrollList
 		// at y 100 and last at y -200, each with extent 20, give 340.
 		ChildData First = Children[m_FirstIndexWheel];
 		ChildData Last = m_Children[m_LastIndexWheel];
-		tmpSizeScroll.x  = Mathf.Abs( Last.m_Position.x  + Last.m_Bounds.extents.x - First.m_Position.x - First.m_Bounds.extents.x);
+		tmpSizeScroll.x  = Mathf.Abs( Last.m_Position.x  + Last.m_Bounds.extents.x - (First.m_Position.x - First.m_Bounds.extents.x));
 		tmpSizeScroll.y  = Mathf.Abs( First.m_Position.y  + First.m_Bounds.extents.y - (Last.m_Position.y - Last.m_Bounds.extents.y));	
 		
 		return tmpSizeScroll;

@@ -178,6 +178,7 @@ public class UISpriteAnimationAllalor : MonoBehaviour
 				// FindIndex on the name list gives the matching slot in m_Animations; with
 				// duplicate names the first one wins.
 				m_CurrentConfigAnim = m_Animations[m_NameAnimations.FindIndex((x)=>{ return x == a_NameAnim; })];
+				m_Active = true;
 				InitBase();
 			}
 			else

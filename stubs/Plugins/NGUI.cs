@@ -61,6 +61,8 @@ public class EventDelegate
 
 	public static void Add(System.Collections.Generic.List<EventDelegate> aList, Callback aCallback) { aList.Add(new EventDelegate(aCallback)); }
 
+	public static bool Remove(System.Collections.Generic.List<EventDelegate> aList, Callback aCallback) { return aList.RemoveAll(aDelegate => aDelegate.m_Callback == aCallback) > 0; }
+
 	public static void Execute(System.Collections.Generic.List<EventDelegate> aList)
 	{
 		foreach (EventDelegate lDelegate in aList.ToArray()) lDelegate.m_Callback();

@@ -70,8 +70,8 @@ public class ScreenTests : GameTest
 	{
 		StartInHeroSelector(H.TAHU_FIRE);
 		NotificationManager.Instance.ShowLabelNotification("first");
-		Frame();
 		NotificationManager.Instance.ShowLabelNotification("second");
+		Frame();
 		NotificationManager.Instance.ShowLabelNotification("third");
 		List<string> lSeen = new List<string>();
 		for (int i = 0; i < 80; i++)

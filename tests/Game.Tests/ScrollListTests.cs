@@ -119,11 +119,18 @@ public class ScrollListTests : GameTest
 		Assert.Equal(new object[] { "item 11", "item 12", "item 13", "item 14", "item 15" }, Shown(lList));
 		Assert.Equal(1, GameObject.Find("PoolScroll").transform.childCount);
 
-		UIScrollList lVertical = BuildList<UIScrollList>(UIScrollList.Arrangement.Vertical, false);
+		UIScrollList lVertical = BuildList<UIScrollList>(UIScrollList.Arrangement.Vertical);
 		InitAndWait(lVertical, 0, 3, Entries(6));
 		Assert.Equal(new object[] { "item 0", "item 1", "item 2" }, Shown(lVertical));
 		Assert.Equal(-100f, lVertical.Children[1].m_Position.y - lVertical.Children[0].m_Position.y);
 		Assert.Equal(100f, lVertical.Children[0].m_Position.x);
+		lVertical.ScrollTo(2, 8f);
+		Run(3f);
+		Assert.Equal(2f / 5f, lVertical.m_ScrollBar.value, 2);
+		lVertical.Clear();
+		Frame();
+		InitAndWait(lVertical, 9, 3, Entries(6));
+		Assert.Equal(5, lVertical.IndexCenter);
 	}
 
 	[Fact]
@@ -152,6 +159,11 @@ public class ScrollListTests : GameTest
 		Assert.Empty(Object.FindObjectsOfType<ScrollableRenderer>());
 		InitAndWait(lList, 0, 4, Entries(2, "again "));
 		Assert.Equal(new object[] { "again 0", "again 1" }, Shown(lList));
+		lList.Clear();
+		Frame();
+		InitAndWait(lList, 5, 5, Entries(6));
+		lList.RemoveEntry(2);
+		Assert.Equal(new object[] { "item 0", "item 1", "item 3", "item 4", "item 5" }, Shown(lList));
 	}
 
 	[Fact]
@@ -242,5 +254,18 @@ public class ScrollListTests : GameTest
 		Assert.Equal(new object[] { "item 0", "item 1", "item 2", "item 3", "item 4" }, Shown(lPlain));
 		DragAndGlide(lPlain, -3000f, 3f);
 		Assert.Equal(lPlain.Children[7].m_Position.x, lPlain.m_Cam.transform.localPosition.x, 1);
+
+		lWheel.Clear();
+		Frame();
+		InitAndWait(lWheel, 7, 5, Entries(8));
+		Assert.Equal(7, lWheel.IndexCenter);
+		RData lOther = new RData("Tests", "Other", typeof(GameObject));
+		Resources.Register(lOther.ToString(), ROW.target);
+		lWheel.AddEntry(new DataModelScroll(lOther, "other"));
+		Assert.Equal(lOther, lWheel.Children[8].m_Model.m_RDataRef);
+		UIScrollListWheel lSix = BuildList<UIScrollListWheel>(UIScrollList.Arrangement.Horizontal, false);
+		lSix.m_WheelScroll = true;
+		InitAndWait(lSix, 0, 5, Entries(6));
+		Assert.False(lSix.FreezeDrag);
 	}
 }

@@ -273,6 +273,9 @@ public class VisualTests : GameTest
 		Assert.Equal(new[] { "a", "b", "b", "c", "c", "c", "c", "c" }, Frames(lNormal, 8));
 		Assert.False(lNormal.isPlaying);
 		Assert.Equal(new[] { "OnFrame" }, lFired);
+		lNormal.PlayAnimation(0);
+		Assert.True(lNormal.isPlaying);
+		Assert.Contains("b", Frames(lNormal, 3));
 
 		UISpriteAnimationAllalor lPing = SpriteAnimation(OptionAnimation.TypePlayAnimation.Pingpong, true, lFired);
 		Assert.Equal(new[] { "a", "b", "b", "c", "c", "b", "b", "a", "a", "b", "b" }, Frames(lPing, 11));
