@@ -133,7 +133,8 @@ public class MeleeWeaponTrail : MonoBehaviour , IPoolObject
 		_maxVertexDistanceSqr = _maxVertexDistance * _lifeTime;
 		_maxVertexDistanceSqr *= _maxVertexDistanceSqr;
 
-		// The triangles are filled on a resize, so the buffers are built by one from two samples fewer.
+		// Only ResizeWorkVectors writes the triangle indices, so the buffers are sized through it,
+		// from two samples below the initial count.
 		_nbAvailablePoints = INITIAL_NB_AVAILABLE_POINTS - 2;
 		ResizeWorkVectors ();
 		
