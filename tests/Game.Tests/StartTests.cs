@@ -74,7 +74,7 @@ public class StartTests : GameTest
 	{
 		if (aConfigText != null)
 		{
-			string lConfig = Path.GetTempFileName();
+			string lConfig = Path.Combine(Directory.CreateDirectory(m_DataPath).FullName, "config.xml");
 			File.WriteAllText(lConfig, aConfigText);
 			aUrl += Uri.EscapeDataString(lConfig);
 		}
